@@ -1,0 +1,16 @@
+using System;
+using System.Data.SqlClient;
+using System.Threading.Tasks;
+using BusinessLayer.CompanyModuleService;
+using BusinessLayer.TransactionModel;
+using Microsoft.Extensions.Options;
+using UtilityLayer;
+namespace BusinessLayer.ExcelLog
+{
+    public interface IExcelLog
+    {
+        Task<string> Add(string name, long registrationId);
+        Task<string> Update(long ExcelId, int ExcelTotalRecords, int RecordsSkipped, int RecordsInserted, DateTime? CompleteDate);
+        Task<string> AddDetailLog(long ExcelId, string ItemName, string ItemCode, string Remark);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace BusinessLayer.StaticSEOPage
+{
+    public interface IStaticSEOPage
+    {
+        Task<string> GetSEODataById(long PageId);
+        Task<string> AddStaticPageSEO(ModelLayer.DatabaseModels.StaticSEO staticSEO);
+    }
+}
