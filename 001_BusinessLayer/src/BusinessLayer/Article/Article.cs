@@ -1,14 +1,11 @@
 using DataLayer;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
 using Microsoft.Extensions.Configuration;
-using BusinessLayer.TransactionModel;
-using BusinessLayer.CompanyModuleService;
 using Microsoft.Extensions.Options;
 using System.Linq.Dynamic.Core;
 using Microsoft.AspNetCore.Hosting;

@@ -1,14 +1,11 @@
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
 using System.Linq.Dynamic.Core;
-using BusinessLayer.TransactionModel;
-using BusinessLayer.CompanyModuleService;
 using Microsoft.Extensions.Options;
 
 namespace BusinessLayer.Blogs

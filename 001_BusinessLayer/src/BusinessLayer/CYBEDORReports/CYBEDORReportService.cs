@@ -12,7 +12,6 @@ using ModelLayer.UtilityModel;
 using System.Linq.Expressions;
 using Newtonsoft.Json.Linq;
 using HtmlAgilityPack;
-using DataLayer.Repository;
 using static ModelLayer.UtilityModel.OrganizationModel;
 
 namespace BusinessLayer.CYBEDORReports

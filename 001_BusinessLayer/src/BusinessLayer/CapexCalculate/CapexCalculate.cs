@@ -1,8 +1,6 @@
-using BusinessLayer.TransactionModel;
 using DataLayer;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System;
 using System.Data.SqlClient;
 using System.Linq.Dynamic.Core;

@@ -9,10 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using UtilityLayer.Enums;
 using UtilityLayer.Extensions;
-using UtilityLayer.Models;
-using UtilityLayer.Options;
 using UtilityLayer.StaticMessages;
 
 namespace BusinessLayer.CapexCalculate

@@ -1,13 +1,10 @@
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
 using System.Linq.Dynamic.Core;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 using Microsoft.Extensions.Options;
 
 namespace BusinessLayer.Careers

@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
 using Microsoft.Extensions.Configuration;
-using BusinessLayer.TransactionModel;
-using BusinessLayer.CompanyModuleService;
 using Microsoft.Extensions.Options;
 using System.Linq.Dynamic.Core;
 using Microsoft.AspNetCore.Hosting;

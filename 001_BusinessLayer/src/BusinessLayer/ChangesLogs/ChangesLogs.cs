@@ -1,6 +1,5 @@
 using DataLayer;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using Newtonsoft.Json;
 using System;
 using System.Data.SqlClient;

@@ -1,14 +1,11 @@
 using DataLayer;
 using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System;
 using System.Data.SqlClient;
 using System.Linq.Dynamic.Core;
 using System.Threading.Tasks;
 using UtilityLayer;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 
 namespace BusinessLayer.ContacrUs
 {

@@ -1,6 +1,5 @@
 using DataLayer;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -8,8 +7,6 @@ using System.Threading.Tasks;
 using UtilityLayer;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 using System.Linq.Dynamic.Core;
 
 namespace BusinessLayer.Events

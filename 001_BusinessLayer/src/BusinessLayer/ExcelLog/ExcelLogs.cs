@@ -1,8 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 using Microsoft.Extensions.Options;
 using UtilityLayer;
 namespace BusinessLayer.ExcelLog

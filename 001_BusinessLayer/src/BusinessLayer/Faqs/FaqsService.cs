@@ -1,7 +1,6 @@
 using DataLayer;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.DatabaseModels;
-using ModelLayer.PlaceHodersFields;
 using ModelLayer.ResponseModel;
 using Newtonsoft.Json;
 using System;

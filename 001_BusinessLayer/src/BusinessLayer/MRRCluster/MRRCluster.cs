@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 
 namespace BusinessLayer.MRRCluster
 {

@@ -2,14 +2,11 @@ using DataLayer;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 
 namespace BusinessLayer.MRRLicense
 {

@@ -1,4 +1,3 @@
-using BusinessLayer.Interface.MRR;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer;
 using ModelLayer.DatabaseModels;
@@ -9,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using UtilityLayer.Enum;
 using UtilityLayer.Extensions;
 
 namespace BusinessLayer.MRRReports

@@ -1,7 +1,6 @@
 using DataLayer;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.DatabaseModels;
-using ModelLayer.InputModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

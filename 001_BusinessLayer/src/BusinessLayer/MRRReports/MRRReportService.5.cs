@@ -7,9 +7,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using UtilityLayer;
-using UtilityLayer.GeneralUtilites.SearchUtility;
 using UtilityLayer.StaticMessages;
-using UtilityLayer.StaticModels;
 
 namespace BusinessLayer.MRRReports
 {

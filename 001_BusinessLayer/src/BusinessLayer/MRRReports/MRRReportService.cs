@@ -3,8 +3,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
-using ModelLayer.MappingModel;
-using ModelLayer.RequestModel;
 using ModelLayer.ResponseModel;
 using Newtonsoft.Json;
 using System;

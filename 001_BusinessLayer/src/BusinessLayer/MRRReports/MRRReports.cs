@@ -2,7 +2,6 @@ using DataLayer;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -10,8 +9,6 @@ using System.Data.SqlClient;
 using System.Linq.Dynamic.Core;
 using System.Threading.Tasks;
 using UtilityLayer;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 using System.Net.Http;
 
 namespace BusinessLayer.MRRReports

@@ -1,12 +1,9 @@
 using DataLayer;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
-using BusinessLayer.TransactionModel;
-using BusinessLayer.CompanyModuleService;
 using System.Linq.Dynamic.Core;
 using Microsoft.Extensions.Options;
 

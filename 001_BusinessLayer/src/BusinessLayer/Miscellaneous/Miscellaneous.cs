@@ -6,9 +6,7 @@ using System.Data.SqlClient;
 using System.Threading.Tasks;
 using UtilityLayer;
 using Microsoft.Extensions.Configuration;
-using BusinessLayer.TransactionModel;
 using System.Linq.Dynamic.Core;
-using BusinessLayer.CompanyModuleService;
 using Microsoft.Extensions.Options;
 
 namespace BusinessLayer.Miscellaneous

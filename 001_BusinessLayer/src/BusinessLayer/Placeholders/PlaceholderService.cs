@@ -9,7 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using UtilityLayer;
 using UtilityLayer.Extensions;
-using static UtilityLayer.StaticMessages;
+using UtilityLayer.StaticMessages;
 
 namespace BusinessLayer.Placeholders
 {

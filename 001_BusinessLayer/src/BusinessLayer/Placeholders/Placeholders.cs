@@ -1,6 +1,5 @@
 using DataLayer;
 using ModelLayer.DatabaseModels;
-using ModelLayer.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -9,8 +8,6 @@ using UtilityLayer;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System.Linq.Dynamic.Core;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 
 namespace BusinessLayer.Placeholders
 {

@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 using UtilityLayer;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 using System.Linq.Dynamic.Core;
 
 namespace BusinessLayer.PressRelease

@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 using System.Linq.Dynamic.Core;
 using System.Threading.Tasks;
 using UtilityLayer;
-using BusinessLayer.CompanyModuleService;
-using BusinessLayer.TransactionModel;
 using DataLayer;
 
 namespace BusinessLayer.Redirection

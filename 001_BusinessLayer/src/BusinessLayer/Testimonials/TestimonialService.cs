@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using DataLayer;
 using ModelLayer.DatabaseModels;
-using ModelLayer.RequestModel;
 using UtilityLayer.Extensions;
 using UtilityLayer.StaticMessages;
 using ModelLayer.ResponseModel;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DataLayer;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.DatabaseModels;
-using ModelLayer.DatabaseModels.CustomModel;
 using ModelLayer.ResponseModel;
 using Newtonsoft.Json;
 using UtilityLayer.Extensions;

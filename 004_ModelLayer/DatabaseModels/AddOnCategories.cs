@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class AddOnCategories
+    {
+        [Key]
+        public long AddOnCategoryID { get; set; }
+    }
+}

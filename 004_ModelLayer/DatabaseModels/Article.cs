@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Article
+    {
+        [Key]
+        public long ArticleID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class BannerImages
+    {
+        [Key]
+        public long BannerImageID { get; set; }
+    }
+}

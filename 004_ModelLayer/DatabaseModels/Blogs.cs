@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Blogs
+    {
+        [Key]
+        public long BlogID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class CaseStudy
+    {
+        [Key]
+        public long CaseStudyID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Category
+    {
+        [Key]
+        public long CategoryId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class CategoryClientMappings
+    {
+        [Key]
+        public long CategoryClientMappingId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class CountryList
+    {
+        [Key]
+        public long CountryListId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Events
+    {
+        [Key]
+        public long EventsId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class ExcelLog
+    {
+        [Key]
+        public long ExcelId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Images
+    {
+        [Key]
+        public long ImageID { get; set; }
+    }
+}

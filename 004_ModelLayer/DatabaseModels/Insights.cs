@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Insights
+    {
+        [Key]
+        public long InsightID { get; set; }
+    }
+}

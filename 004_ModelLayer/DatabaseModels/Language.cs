@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Language
+    {
+        [Key]
+        public long LanguageID { get; set; }
+    }
+}

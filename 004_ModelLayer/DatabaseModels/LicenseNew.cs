@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class LicenseNew
+    {
+        [Key]
+        public long LicenseNewId { get; set; }
+    }
+}

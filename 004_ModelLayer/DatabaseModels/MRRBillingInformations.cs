@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class MRRBillingInformations
+    {
+        [Key]
+        public long MRRBillingInformationID { get; set; }
+    }
+}

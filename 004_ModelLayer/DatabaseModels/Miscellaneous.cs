@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Miscellaneous
+    {
+        [Key]
+        public long MiscId { get; set; }
+    }
+}

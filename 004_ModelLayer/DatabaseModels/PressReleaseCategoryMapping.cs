@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class PressReleaseCategoryMapping
+    {
+        [Key]
+        public long PressReleaseCategoryMappingId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class ReportPlaceholderLogs
+    {
+        [Key]
+        public long ReportPlaceholderLogId { get; set; }
+    }
+}

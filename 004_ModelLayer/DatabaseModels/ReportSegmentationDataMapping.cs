@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class ReportSegmentationDataMapping
+    {
+        [Key]
+        public long ReportSegmentationDataMappingId { get; set; }
+    }
+}

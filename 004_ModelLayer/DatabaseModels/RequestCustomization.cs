@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class RequestCustomization
+    {
+        [Key]
+        public long RequestCustomizationId { get; set; }
+    }
+}

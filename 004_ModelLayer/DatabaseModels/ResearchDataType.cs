@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class ResearchDataType
+    {
+        [Key]
+        public long ResearchDataTypeId { get; set; }
+    }
+}

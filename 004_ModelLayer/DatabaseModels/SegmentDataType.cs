@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class SegmentDataType
+    {
+        [Key]
+        public long SegmentDataTypeId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Services
+    {
+        [Key]
+        public long ServiceId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class SiteMap
+    {
+        [Key]
+        public long SiteMapId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class TallazoNews
+    {
+        [Key]
+        public long TallazoNewsId { get; set; }
+    }
+}

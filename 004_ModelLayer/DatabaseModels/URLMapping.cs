@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class URLMapping
+    {
+        [Key]
+        public long URLMappingId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelLayer.DatabaseModels
+{
+    public class Unsubscribe
+    {
+        [Key]
+        public long UnsubscribeId { get; set; }
+    }
+}
