@@ -1,4 +1,5 @@
 using System;
+using BusinessLayer;
 using BusinessLayer.ChangesLogs;
 using BusinessLayer.Faqs;
 using BusinessLayer.Placeholders;
@@ -14,6 +15,7 @@ AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
 var builder = WebApplication.CreateBuilder(args);
 
 builder.Services.AddControllers().AddNewtonsoftJson();
+TranslationService.ServiceUrl = builder.Configuration["Translation:Url"];
 builder.Services.AddDbContext<DatabaseContext>((provider, options) =>
     options.UseNpgsql(provider.GetRequiredService<IConfiguration>().GetConnectionString("DefaultConnection")));
 
