@@ -2,12 +2,14 @@ using System;
 using BusinessLayer;
 using BusinessLayer.ChangesLogs;
 using BusinessLayer.Faqs;
+using BusinessLayer.Login;
 using BusinessLayer.Placeholders;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using UtilityLayer.EncryptDecrypt;
 
 // The code writes DateTime.Now as well as DateTime.UtcNow into timestamp columns.
 AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
@@ -22,6 +24,8 @@ builder.Services.AddDbContext<DatabaseContext>((provider, options) =>
 builder.Services.AddScoped<IPlaceholder, PlaceholderService>();
 builder.Services.AddScoped<IFaqs, FaqsService>();
 builder.Services.AddScoped<IChangesLogs, ChangesLogsService>();
+builder.Services.AddScoped<ILogin, LoginService>();
+builder.Services.AddScoped<IEncrypDecrypt, EncrypDecrypt>();
 
 var app = builder.Build();
 

@@ -1,0 +1,109 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+
+namespace MRR_CMS_API.Tests
+{
+    public class LoginTests : IClassFixture<ApiFactory>
+    {
+        private readonly ApiFactory api;
+        private readonly long admin;
+        public LoginTests(ApiFactory api)
+        {
+            this.api = api;
+            admin = api.AddUser();
+        }
+
+        private Task<JObject> Add(string name, string email, string password, int userType = 2)
+            => api.Post($"/api/Login/AddUser?LoginUserId={admin}", new { Name = name, Email = email, Password = password, UserType = userType });
+
+        private Task<JObject> Login(string email, string password)
+            => api.Post($"/api/Login/Login?EmailId={email}&Password={System.Uri.EscapeDataString(password)}");
+
+        private async Task<JObject> UserByEmail(string email)
+            => (JObject)(await api.GetPage($"/api/Login/GetUserManagementData?SearchText=&PageNumber=1&PageSize=100")).Rows.Single(u => (string)u["Email"] == email);
+
+        [Fact]
+        public async Task LoginLetsUserTypesOneToFourInWithTheirPassword()
+        {
+            for (var type = 1; type <= 5; type++)
+                Assert.True((bool)(await Add($"Type {type}", $"type{type}@example.com", "S3cret#pw", type))["IsSuccess"]);
+
+            for (var type = 1; type <= 4; type++)
+            {
+                var ok = await Login($"type{type}@example.com", "S3cret#pw");
+                Assert.True((bool)ok["IsSuccess"]);
+                Assert.Equal("Logged in successfully.", (string)ok["SuccessMessage"]);
+                Assert.Equal(type, (int)ok.DataOf()["UserType"]);
+                Assert.NotEqual("S3cret#pw", (string)ok.DataOf()["Password"]);
+            }
+
+            foreach (var refused in new[] { await Login("type5@example.com", "S3cret#pw"), await Login("type2@example.com", "s3cret#pw"), await Login("nobody@example.com", "S3cret#pw") })
+            {
+                Assert.False((bool)refused["IsSuccess"]);
+                Assert.Equal("Email id or password is wrong.", (string)refused["ErrorMessage"]);
+            }
+        }
+
+        [Fact]
+        public async Task ChangePasswordNeedsTheOldOne()
+        {
+            await Add("Changer", "changer@example.com", "old-pass");
+            var id = (long)(await UserByEmail("changer@example.com"))["RegistrationID"];
+
+            var wrong = await api.Post($"/api/Login/ChangePassword?OldPassword=not-it&NewPassword=new-pass&RegistrationID={id}");
+            Assert.False((bool)wrong["IsSuccess"]);
+            Assert.Equal("Old password does not match.", (string)wrong["ErrorMessage"]);
+            Assert.True((bool)(await Login("changer@example.com", "old-pass"))["IsSuccess"]);
+
+            var changed = await api.Post($"/api/Login/ChangePassword?OldPassword=old-pass&NewPassword=new-pass&RegistrationID={id}");
+            Assert.Equal("Password changed successfully.", (string)changed["SuccessMessage"]);
+            Assert.True((bool)(await Login("changer@example.com", "new-pass"))["IsSuccess"]);
+            Assert.False((bool)(await Login("changer@example.com", "old-pass"))["IsSuccess"]);
+        }
+
+        [Fact]
+        public async Task AddGetAndUpdateRefuseAnEmailInUse()
+        {
+            Assert.Equal("User added successfully.", (string)(await Add("Edit Me", "edit@example.com", "pw1"))["SuccessMessage"]);
+            await Add("Other", "other@example.com", "pw");
+            Assert.Equal("User already exists.", (string)(await Add("Copy", "EDIT@example.com", "pw"))["ErrorMessage"]);
+
+            var id = (long)(await UserByEmail("edit@example.com"))["RegistrationID"];
+            var user = (JObject)(await api.Get($"/api/Login/GetUserById?RegistrationId={id}")).DataOf();
+            Assert.Equal("Edit Me", (string)user["Name"]);
+
+            user["Name"] = "Edited";
+            user["Password"] = "pw2";
+            Assert.Equal("User updated successfully.", (string)(await api.Post($"/api/Login/UpdateUser?LoginUserId={admin}", user))["SuccessMessage"]);
+            Assert.Equal("Edited", (string)(await api.Get($"/api/Login/GetUserById?RegistrationId={id}")).DataOf()["Name"]);
+            Assert.True((bool)(await Login("edit@example.com", "pw2"))["IsSuccess"]);
+
+            user["Email"] = "other@example.com";
+            Assert.Equal("User already exists.", (string)(await api.Post($"/api/Login/UpdateUser?LoginUserId={admin}", user))["ErrorMessage"]);
+            Assert.Equal("User not found.", (string)(await api.Get("/api/Login/GetUserById?RegistrationId=9999"))["ErrorMessage"]);
+        }
+
+        [Fact]
+        public async Task ListPageSearchAndDelete()
+        {
+            await Add("Zed Listed", "zed@example.com", "pw", 3);
+            await Add("Zoe Listed", "zoe@example.com", "pw", 4);
+            await Add("Zak Listed", "zak@example.com", "pw", 1);
+
+            var (rows, total) = await api.GetPage("/api/Login/GetUserManagementData?SearchText=listed&PageNumber=2&PageSize=2&OrderBy=Name&OrderDir=asc");
+            Assert.Equal(3, total);
+            Assert.Equal("Zoe Listed", (string)rows.Single()["Name"]);
+
+            var list = (await api.Get("/api/Login/GetAllUserList")).DataOf();
+            Assert.Contains(list, u => (string)u["Email"] == "zed@example.com");
+            Assert.DoesNotContain(list, u => (int)u["UserType"] == 1);
+
+            var id = (long)(await UserByEmail("zed@example.com"))["RegistrationID"];
+            Assert.Equal("User deleted successfully.", (string)(await api.Post($"/api/Login/Delete?UserId={id}&LoginUserId={admin}"))["SuccessMessage"]);
+            Assert.DoesNotContain((await api.Get("/api/Login/GetAllUserList")).DataOf(), u => (long)u["RegistrationID"] == id);
+            Assert.Equal(2, (await api.GetPage("/api/Login/GetUserManagementData?SearchText=listed&PageNumber=1&PageSize=10")).TotalCount);
+            Assert.Equal("User not found.", (string)(await api.Post($"/api/Login/Delete?UserId={id}&LoginUserId={admin}"))["ErrorMessage"]);
+        }
+    }
+}
