@@ -1,7 +1,14 @@
 using System;
 using BusinessLayer;
+using BusinessLayer.AddOnCategories;
+using BusinessLayer.AddOnSubCategories;
+using BusinessLayer.Categories;
 using BusinessLayer.ChangesLogs;
+using BusinessLayer.Clients;
 using BusinessLayer.Faqs;
+using BusinessLayer.MasterData;
+using BusinessLayer.MRRCluster;
+using BusinessLayer.MRRLicense;
 using BusinessLayer.Placeholders;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
@@ -22,6 +29,13 @@ builder.Services.AddDbContext<DatabaseContext>((provider, options) =>
 builder.Services.AddScoped<IPlaceholder, PlaceholderService>();
 builder.Services.AddScoped<IFaqs, FaqsService>();
 builder.Services.AddScoped<IChangesLogs, ChangesLogsService>();
+builder.Services.AddScoped<IMasterData, MasterData>();
+builder.Services.AddScoped<ICategories, CategoriesService>();
+builder.Services.AddScoped<IClients, ClientsService>();
+builder.Services.AddScoped<IAddOnCategories, AddOnCategoriesService>();
+builder.Services.AddScoped<IAddOnSubCategories, AddOnSubCategoriesService>();
+builder.Services.AddScoped<IMRRLicense, MRRLicenseServices>();
+builder.Services.AddScoped<IMRRCluster, MRRClusterServices>();
 
 var app = builder.Build();
 

@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ModelLayer.DatabaseModels
 {
@@ -6,5 +7,10 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long InsightID { get; set; }
+        public long CategoryId { get; set; }
+        [ForeignKey("CategoryId")]
+        public Category Category { get; set; }
+        public bool IsActive { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -5,6 +6,12 @@ namespace ModelLayer.DatabaseModels
     public class SegmentDataType
     {
         [Key]
-        public long SegmentDataTypeId { get; set; }
+        public long SegmentDataId { get; set; }
+        public string SegmentDataName { get; set; }
+        public long CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; } = DateTime.UtcNow;
+        public long ModifiedBy { get; set; }
+        public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
+        public bool IsValid { get; set; } = true;
     }
 }

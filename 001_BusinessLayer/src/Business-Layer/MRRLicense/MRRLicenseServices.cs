@@ -221,6 +221,88 @@ namespace BusinessLayer.MRRLicense
                 throw;
             }
         }
+
+        public async Task<string> AddOnMappingList(long Id)
+        {
+            try
+            {
+                List<ModelLayer.UtilityModel.TextValueWithSelectedBindingValue> textValueWithSelectedBindingValue = new List<ModelLayer.UtilityModel.TextValueWithSelectedBindingValue>();
+                var licenseAddOn = await _context.LicenseNew.Where(p => p.LicenseId == Id).ToListAsync();
+
+                var addOnSubCategories = await _context.AddOnSubCategories.Where(p => p.IsValid == true).ToListAsync();
+                if (addOnSubCategories.Count > 0)
+                {
+                    foreach (var item in addOnSubCategories)
+                    {
+                        textValueWithSelectedBindingValue.Add(new ModelLayer.UtilityModel.TextValueWithSelectedBindingValue
+                        {
+                            Text = item.Title,
+                            Value = item.AddOnSubCategoryID,
+                            IsSelected = licenseAddOn.Any(p => p.AddOnSubCategoryID == item.AddOnSubCategoryID)
+                        });
+                    }
+                    ResponseMessage.IsSuccess = true;
+                    ResponseMessage.Data = JsonConvert.SerializeObject(textValueWithSelectedBindingValue);
+                }
+                else
+                {
+                    ResponseMessage.IsSuccess = false;
+                    ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "Addon Sub Category");
+                }
+                return JsonConvert.SerializeObject(ResponseMessage);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public async Task<string> MappingOfAddonAndLicense(long FirstField, long SecondField, bool IsSelected)
+        {
+            try
+            {
+                if (!IsSelected)
+                {
+                    var licenseAddOn = await _context.LicenseNew.Where(p => p.LicenseId == FirstField && p.AddOnSubCategoryID == SecondField).ToListAsync();
+                    _context.LicenseNew.RemoveRange(licenseAddOn);
+
+                    if (Convert.ToBoolean(await _context.SaveChangesAsync()))
+                    {
+                        ResponseMessage.IsSuccess = true;
+                        ResponseMessage.SuccessMessage = Messages.DataDeleted.Replace("@Type", "Addon Mapping");
+                    }
+                    else
+                    {
+                        ResponseMessage.IsSuccess = false;
+                        ResponseMessage.ErrorMessage = Messages.DataNotDeleted.Replace("@Type", "Addon Mapping");
+                    }
+                }
+                else
+                {
+                    LicenseNew licenseAddOn = new LicenseNew
+                    {
+                        LicenseId = FirstField,
+                        AddOnSubCategoryID = SecondField
+                    };
+                    await _context.LicenseNew.AddAsync(licenseAddOn);
+                    if (Convert.ToBoolean(await _context.SaveChangesAsync()))
+                    {
+                        ResponseMessage.IsSuccess = true;
+                        ResponseMessage.SuccessMessage = Messages.DataAdded.Replace("@Type", "Addon Mapping");
+                    }
+                    else
+                    {
+                        ResponseMessage.IsSuccess = false;
+                        ResponseMessage.ErrorMessage = Messages.DataNotAdded.Replace("@Type", "Addon Mapping");
+                    }
+                }
+                return JsonConvert.SerializeObject(ResponseMessage);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
     }
 
 

@@ -681,11 +681,11 @@ namespace BusinessLayer.MasterData
             try
             {
                 // Here, we are checking if count of records is grater than 0 or not from database from CYBEDORCluster Table.
-                if (await _context.CYBEDORCluster.CountAsync(p => p.IsValid == true) > 0)
+                if (await _context.MRRCluster.CountAsync(p => p.IsValid == true) > 0)
                 {
                     ResponseMessage.IsSuccess = true;
                     // here, data is saved in object as a string which is sent to UI in ResponseMessage object using ResponseModel and IEnumerable(without lazyloading).
-                    ResponseMessage.Data = JsonConvert.SerializeObject(await _context.CYBEDORCluster.Where(p => (p.IsValid == true)).ToListAsync());
+                    ResponseMessage.Data = JsonConvert.SerializeObject(await _context.MRRCluster.Where(p => (p.IsValid == true)).ToListAsync());
                 }
                 else
                 {

@@ -1,0 +1,66 @@
+using System.Threading.Tasks;
+using BusinessLayer.Categories;
+using Microsoft.AspNetCore.Mvc;
+using ModelLayer.DatabaseModels;
+
+namespace MRR_CMS_API.Controllers
+{
+    [Route("api/[controller]")]
+    [ApiController]
+    public class CategoriesController : ControllerBase
+    {
+        private readonly ICategories _categories;
+        public CategoriesController(ICategories categories) { _categories = categories; }
+
+        [HttpPost("AddCategory")]
+        public IActionResult AddCategory([FromBody] Category category, long LoginUserID)
+            => Content(_categories.AddCategory(category, LoginUserID), "application/json");
+
+        [HttpGet("GetClientCategoryMapping")]
+        public async Task<IActionResult> GetClientCategoryMapping(long CategoryId)
+            => Content(await _categories.GetClientCategoryMapping(CategoryId), "application/json");
+
+        [HttpPost("AddClientCategoryMapping")]
+        public async Task<IActionResult> AddClientCategoryMapping(long CategoryId, long ClientId, bool IsSelected)
+            => Content(await _categories.AddClientCategoryMapping(CategoryId, ClientId, IsSelected), "application/json");
+
+        [HttpPost("UpdateCategory")]
+        public IActionResult UpdateCategory([FromBody] Category category, long LoginUserID)
+            => Content(_categories.UpdateCategory(category, LoginUserID), "application/json");
+
+        [HttpGet("GetCategoryById")]
+        public IActionResult GetCategoryById(long CategoryId)
+            => Content(_categories.GetCategoryById(CategoryId), "application/json");
+
+        [HttpGet("GetAllCategoriesformultiselect")]
+        public IActionResult GetAllCategoriesformultiselect()
+            => Content(_categories.GetAllCategoriesformultiselect(), "application/json");
+
+        [HttpGet("GetCategoryByParentId")]
+        public IActionResult GetCategoryByParentId(long ParentId)
+            => Content(_categories.GetCategoryByParentId(ParentId), "application/json");
+
+        [HttpPost("DeleteCategory")]
+        public IActionResult DeleteCategory(long LoginUserID, long CategoryId)
+            => Content(_categories.DeleteCategory(LoginUserID, CategoryId), "application/json");
+
+        [HttpGet("GetCategroryData")]
+        public async Task<IActionResult> GetCategroryData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir)
+        {
+            var result = await _categories.GetCategroryData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
+            return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpGet("ListOfCategory")]
+        public IActionResult ListOfCategory()
+            => Content(_categories.ListOfCategory(), "application/json");
+
+        [HttpGet("GetCategoryListData")]
+        public IActionResult GetCategoryListData()
+            => Content(_categories.GetCategoryListData(), "application/json");
+
+        [HttpGet("IndustriesList")]
+        public async Task<IActionResult> IndustriesList()
+            => Content(await _categories.IndustriesList(), "application/json");
+    }
+}
