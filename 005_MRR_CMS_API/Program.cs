@@ -1,8 +1,15 @@
 using System;
 using BusinessLayer;
+using BusinessLayer.AddOnCategories;
+using BusinessLayer.AddOnSubCategories;
+using BusinessLayer.Categories;
 using BusinessLayer.ChangesLogs;
+using BusinessLayer.Clients;
 using BusinessLayer.Faqs;
 using BusinessLayer.Login;
+using BusinessLayer.MasterData;
+using BusinessLayer.MRRCluster;
+using BusinessLayer.MRRLicense;
 using BusinessLayer.Placeholders;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
@@ -26,6 +33,13 @@ builder.Services.AddScoped<IFaqs, FaqsService>();
 builder.Services.AddScoped<IChangesLogs, ChangesLogsService>();
 builder.Services.AddScoped<ILogin, LoginService>();
 builder.Services.AddScoped<IEncrypDecrypt, EncrypDecrypt>();
+builder.Services.AddScoped<IMasterData, MasterData>();
+builder.Services.AddScoped<ICategories, CategoriesService>();
+builder.Services.AddScoped<IClients, ClientsService>();
+builder.Services.AddScoped<IAddOnCategories, AddOnCategoriesService>();
+builder.Services.AddScoped<IAddOnSubCategories, AddOnSubCategoriesService>();
+builder.Services.AddScoped<IMRRLicense, MRRLicenseServices>();
+builder.Services.AddScoped<IMRRCluster, MRRClusterServices>();
 
 var app = builder.Build();
 
