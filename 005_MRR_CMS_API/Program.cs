@@ -2,6 +2,15 @@ using System;
 using BusinessLayer;
 using BusinessLayer.ChangesLogs;
 using BusinessLayer.Faqs;
+using BusinessLayer.Services;
+using BusinessLayer.SiteMap;
+using BusinessLayer.StaticSEOPage;
+using BusinessLayer.Redirection;
+using BusinessLayer.Miscellaneous;
+using BusinessLayer.ExcelLog;
+using BusinessLayer.UnsubscribeEmail;
+using BusinessLayer.BannerImages;
+using BusinessLayer.Careers;
 using BusinessLayer.Placeholders;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
@@ -22,6 +31,15 @@ builder.Services.AddDbContext<DatabaseContext>((provider, options) =>
 builder.Services.AddScoped<IPlaceholder, PlaceholderService>();
 builder.Services.AddScoped<IFaqs, FaqsService>();
 builder.Services.AddScoped<IChangesLogs, ChangesLogsService>();
+builder.Services.AddScoped<IServices, ServicesService>();
+builder.Services.AddScoped<ISiteMap, SiteMapService>();
+builder.Services.AddScoped<IStaticSEOPage, StaticSEOPageService>();
+builder.Services.AddScoped<IRedirection, RedirectionService>();
+builder.Services.AddScoped<IMiscellaneous, MiscellaneousServices>();
+builder.Services.AddScoped<IExcelLog, ExcelLogService>();
+builder.Services.AddScoped<IUnsubscribe, UnsubscribeService>();
+builder.Services.AddScoped<IBannerImages, BannerImagesService>();
+builder.Services.AddScoped<ICareers, CareerService>();
 
 var app = builder.Build();
 

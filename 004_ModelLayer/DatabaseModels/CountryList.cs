@@ -6,5 +6,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long CountryListId { get; set; }
+        public string CountryName { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -6,5 +6,9 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long ExcelDetailLogId { get; set; }
+        public long ExcelLogId { get; set; }
+        public string ItemName { get; set; }
+        public string ItemCode { get; set; }
+        public string Remark { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -6,5 +7,14 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long ExcelId { get; set; }
+        public string ExcelName { get; set; }
+        public long UploadedBy { get; set; }
+        public int ExcelTotalRecords { get; set; }
+        public int RecordsSkipped { get; set; }
+        public int RecordsInserted { get; set; }
+        public DateTime? UploadCompleteDate { get; set; }
+        // The change log takes the editor from ModifiedBy: the final counts are written for the uploader.
+        public long ModifiedBy => UploadedBy;
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -5,6 +6,9 @@ namespace ModelLayer.DatabaseModels
     public class Unsubscribe
     {
         [Key]
-        public long UnsubscribeId { get; set; }
+        public long UnsubscribeID { get; set; }
+        public string Email { get; set; }
+        public string Reason { get; set; }
+        public DateTime Date { get; set; }
     }
 }

@@ -207,7 +207,7 @@ namespace BusinessLayer.Miscellaneous
                 }
                 int TotalCount = 0;
                 TotalCount =await _context.Images.Where(p => p.IsValid == true).CountAsync();                
-                return new Tuple<string, int>(await(_context.Images.Where(p => p.IsValid == true).AsQueryable().OrderBy(OrderBy,OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(),TotalCount);
+                return new Tuple<string, int>((await _context.Images.Where(p => p.IsValid == true).AsQueryable().OrderBy(OrderBy,OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(),TotalCount);
             }
             catch (Exception ex)
             {
