@@ -3,6 +3,7 @@ using BusinessLayer;
 using BusinessLayer.ChangesLogs;
 using BusinessLayer.Faqs;
 using BusinessLayer.Placeholders;
+using BusinessLayer.PressRelease;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.EntityFrameworkCore;
@@ -22,6 +23,7 @@ builder.Services.AddDbContext<DatabaseContext>((provider, options) =>
 builder.Services.AddScoped<IPlaceholder, PlaceholderService>();
 builder.Services.AddScoped<IFaqs, FaqsService>();
 builder.Services.AddScoped<IChangesLogs, ChangesLogsService>();
+builder.Services.AddScoped<IPressRelease, PressReleaseServices>();
 
 var app = builder.Build();
 

@@ -6,5 +6,6 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long LanguageID { get; set; }
+        public string LanguageCode { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long ClusterId { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey("ClusterId")]
+        public System.Collections.Generic.List<MRRClusterLicenseMapping> MRRClusterLicenseMapping { get; set; }
     }
 }

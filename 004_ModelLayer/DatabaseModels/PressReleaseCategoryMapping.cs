@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ModelLayer.DatabaseModels
 {
@@ -6,5 +7,9 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long PressReleaseCategoryMappingId { get; set; }
+        public long PressReleaseId { get; set; }
+        public long CategoryId { get; set; }
+        [ForeignKey("CategoryId")]
+        public Category Category { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long TallazoNewsId { get; set; }
+        public string Title { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Storage;
 using ModelLayer.DatabaseModels;
-using ModelLayer.RequestParam;
 using ModelLayer.ResponseModel;
 using Newtonsoft.Json;
 using System;
@@ -193,6 +192,7 @@ namespace BusinessLayer.PressRelease
                                 URL.Url = pressRelease.Url;
                                 URL.TypeId = pressRelease.PRId;
                                 URL.Type = (int)ModelLayer.DatabaseModels.Enum.Type.PressRelease;
+                                URL.ModifiedBy = LoginUserId;
                                 _context.Update(URL);
                             }
                             #region Save Records
@@ -265,7 +265,7 @@ namespace BusinessLayer.PressRelease
         {
             try
             {
-                if(_context.PressReleases.Any(p=>p.PRId == PRId && p.LanguageId== LanguageId))
+                if(_context.PressReleases.Any(p=>p.Url == _context.PressReleases.Where(o => o.PRId == PRId).Select(o => o.Url).FirstOrDefault() && p.LanguageId== LanguageId))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Press Release with the language");
@@ -501,7 +501,7 @@ namespace BusinessLayer.PressRelease
                     SearchText = string.Empty;
                 }
                 int TotalCount = 0;
-                var objlist = new List<TallazoNews>();
+                var objlist = new List<ModelLayer.DatabaseModels.TallazoNews>();
                 bool hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null";
                 
                 TotalCount = await _context.TallazoNews.Where(p => p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) && p.IsValid == true)

@@ -1,0 +1,8 @@
+namespace ModelLayer.DatabaseModels.Enum
+{
+    // PressRelease.status
+    public enum PressReleaseStatus
+    {
+        Published = 1
+    }
+}
