@@ -20,6 +20,7 @@ using BusinessLayer.UnsubscribeEmail;
 using BusinessLayer.BannerImages;
 using BusinessLayer.Careers;
 using BusinessLayer.Placeholders;
+using BusinessLayer.PressRelease;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.EntityFrameworkCore;
@@ -58,6 +59,7 @@ builder.Services.AddScoped<IExcelLog, ExcelLogService>();
 builder.Services.AddScoped<IUnsubscribe, UnsubscribeService>();
 builder.Services.AddScoped<IBannerImages, BannerImagesService>();
 builder.Services.AddScoped<ICareers, CareerService>();
+builder.Services.AddScoped<IPressRelease, PressReleaseServices>();
 
 var app = builder.Build();
 

@@ -14,5 +14,7 @@ namespace ModelLayer.DatabaseModels
         public long ModifiedBy { get; set; }
         public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
         public bool IsValid { get; set; } = true;
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey("ClusterId")]
+        public System.Collections.Generic.List<MRRClusterLicenseMapping> MRRClusterLicenseMapping { get; set; }
     }
 }
