@@ -6,5 +6,6 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long CategoryId { get; set; }
+        public string CategoryName { get; set; }
     }
 }

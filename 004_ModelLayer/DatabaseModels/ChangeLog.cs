@@ -13,7 +13,7 @@ namespace ModelLayer.DatabaseModels
         public string Title { get; set; }
         public string ChangeType { get; set; }
         public DateTime ChangeDate { get; set; }
-        public long UserId { get; set; }
+        public long? UserId { get; set; }
         [ForeignKey("UserId")]
         public Registration Registration { get; set; }
     }

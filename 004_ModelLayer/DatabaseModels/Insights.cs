@@ -6,5 +6,6 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long InsightID { get; set; }
+        public string InsightTitle { get; set; }
     }
 }

@@ -60,7 +60,7 @@ namespace BusinessLayer.RequestSample
                     string ReportType = string.Empty;
                     if (RequestType != 7)
                     {
-                        ReportTitle = _context.CYBEDORReports.Where(p => p.ReportId == ReportId).FirstOrDefault().Title;
+                        ReportTitle = _context.MRRReports.Where(p => p.ReportId == ReportId).FirstOrDefault().Title;
                         ReportType = "CYBEDOR Reports";
                     }
                     else

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using UtilityLayer.EncryptDecrypt;
 using UtilityLayer.Extensions;
 using UtilityLayer.StaticMessages;
 
@@ -22,8 +21,6 @@ namespace BusinessLayer.PurchaseReport
     public class PurchaseService : IPurchase
     {
         private readonly DatabaseContext _context;
-        private readonly IEncrypDecrypt _Encrypt;
-        private readonly BusinessLayer.Login.ILogin _Login;
         private readonly SmtpOptions _SmtpOptions;
         private readonly IEmailService _EmailService;
 
@@ -31,15 +28,11 @@ namespace BusinessLayer.PurchaseReport
 
         public PurchaseService(
             DatabaseContext DatabaseContext,
-            BusinessLayer.Login.ILogin Login,
-            IEncrypDecrypt Encrypt,
             IEmailService EmailService,
            IOptions<SmtpOptions> smtpOptions
             )
         {
             _context = DatabaseContext;
-            _Login = Login;
-            _Encrypt = Encrypt;
             _SmtpOptions = smtpOptions.Value;
             _EmailService = EmailService;
         }
@@ -196,7 +189,7 @@ namespace BusinessLayer.PurchaseReport
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.IsRedirect = true;
                     ResponseMessage.Url = "/Stripe/PaymentSuccess/" + StripePaymentId;
-                    ResponseMessage.SuccessMessage = Messages.DataNotAdded.Replace("@Type", "Order");
+                    ResponseMessage.SuccessMessage = Messages.DataUpdated.Replace("@Type", "Order");
 
                     if (CMBillingInformation.CreatedDate.AddMinutes(10) > CMBillingInformation.ModifiedDate)
                     {

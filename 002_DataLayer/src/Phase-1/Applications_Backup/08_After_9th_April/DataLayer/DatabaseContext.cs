@@ -209,7 +209,7 @@ namespace DataLayer
                 model.TableName = name;
                 model.ChangeLogId = Guid.NewGuid();
                 model.RecordId = Convert.ToInt64(recordId);
-                model.UserId = UserId;
+                model.UserId = UserId == 0 ? null : UserId;
                 model.ChangeType = "Modified";
                 model.ChangeDate = DateTime.Now;
 
@@ -260,7 +260,7 @@ namespace DataLayer
             var model = new ChangeLog();
             model.TableName = tableName;
             model.RecordId = Convert.ToInt64(recordId);
-            model.UserId = UserId;
+            model.UserId = UserId == 0 ? null : UserId;
             model.ChangeType = "Deleted";
             model.ChangeDate = DateTime.Now;
             ChangeLog.Add(model);

@@ -1,0 +1,10 @@
+namespace ModelLayer.UtilityModel
+{
+    public static class UtilityModels
+    {
+        public enum PaymentModeEnum
+        {
+            CreditCard = 1
+        }
+    }
+}
