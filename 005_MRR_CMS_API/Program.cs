@@ -5,6 +5,8 @@ using BusinessLayer.AddOnSubCategories;
 using BusinessLayer.Categories;
 using BusinessLayer.ChangesLogs;
 using BusinessLayer.Clients;
+using BusinessLayer.CapexCalculate;
+using BusinessLayer.ContacrUs;
 using BusinessLayer.Faqs;
 using BusinessLayer.Login;
 using BusinessLayer.MasterData;
@@ -21,12 +23,15 @@ using BusinessLayer.BannerImages;
 using BusinessLayer.Careers;
 using BusinessLayer.Placeholders;
 using BusinessLayer.PressRelease;
+using BusinessLayer.PurchaseReport;
+using BusinessLayer.RequestSample;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using UtilityLayer.EncryptDecrypt;
+using UtilityLayer.Email;
 
 // The code writes DateTime.Now as well as DateTime.UtcNow into timestamp columns.
 AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
@@ -60,6 +65,12 @@ builder.Services.AddScoped<IUnsubscribe, UnsubscribeService>();
 builder.Services.AddScoped<IBannerImages, BannerImagesService>();
 builder.Services.AddScoped<ICareers, CareerService>();
 builder.Services.AddScoped<IPressRelease, PressReleaseServices>();
+builder.Services.Configure<SmtpOptions>(builder.Configuration.GetSection("SmtpOptions"));
+builder.Services.AddScoped<IEmailService, EmailService>();
+builder.Services.AddScoped<IRequestSemple, RequestSempleServies>();
+builder.Services.AddScoped<IContactUs, ContactUsService>();
+builder.Services.AddScoped<IPurchase, PurchaseService>();
+builder.Services.AddScoped<ICapexCalculate, CapexCalculateService>();
 
 var app = builder.Build();
 

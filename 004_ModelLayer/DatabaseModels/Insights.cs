@@ -12,5 +12,6 @@ namespace ModelLayer.DatabaseModels
         public Category Category { get; set; }
         public bool IsActive { get; set; }
         public bool IsValid { get; set; } = true;
+        public string InsightTitle { get; set; }
     }
 }

@@ -8,6 +8,9 @@ namespace ModelLayer.DatabaseModels
         public long ReportId { get; set; }
         public string Title { get; set; }
         public long PRId { get; set; }
+        public string Url { get; set; }
+        public int Status { get; set; }
+        public System.DateTime CreatedDate { get; set; } = System.DateTime.UtcNow;
         public long CategoryId { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.ForeignKey("CategoryId")]
         public Category Category { get; set; }

@@ -196,7 +196,7 @@ namespace BusinessLayer.PurchaseReport
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.IsRedirect = true;
                     ResponseMessage.Url = "/Stripe/PaymentSuccess/" + StripePaymentId;
-                    ResponseMessage.SuccessMessage = Messages.DataNotAdded.Replace("@Type", "Order");
+                    ResponseMessage.SuccessMessage = Messages.DataUpdated.Replace("@Type", "Order");
 
                     if (CMBillingInformation.CreatedDate.AddMinutes(10) > CMBillingInformation.ModifiedDate)
                     {
