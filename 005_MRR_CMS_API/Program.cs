@@ -1,8 +1,16 @@
 using System;
 using BusinessLayer;
+using BusinessLayer.Article;
+using BusinessLayer.Blogs;
+using BusinessLayer.CaseStudy;
 using BusinessLayer.ChangesLogs;
+using BusinessLayer.Events;
 using BusinessLayer.Faqs;
+using BusinessLayer.Insights;
+using BusinessLayer.News;
 using BusinessLayer.Placeholders;
+using BusinessLayer.TallazoNews;
+using BusinessLayer.Testimonial;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.EntityFrameworkCore;
@@ -22,6 +30,14 @@ builder.Services.AddDbContext<DatabaseContext>((provider, options) =>
 builder.Services.AddScoped<IPlaceholder, PlaceholderService>();
 builder.Services.AddScoped<IFaqs, FaqsService>();
 builder.Services.AddScoped<IChangesLogs, ChangesLogsService>();
+builder.Services.AddScoped<IBlogs, BlogsService>();
+builder.Services.AddScoped<INews, NewsService>();
+builder.Services.AddScoped<IArticle, ArticleService>();
+builder.Services.AddScoped<ITallazoNews, TallazoNewsService>();
+builder.Services.AddScoped<ICaseStudy, CaseStudyService>();
+builder.Services.AddScoped<IEvents, EventsService>();
+builder.Services.AddScoped<ITestimonial, TestimonialService>();
+builder.Services.AddScoped<IInsights, InsightsService>();
 
 var app = builder.Build();
 

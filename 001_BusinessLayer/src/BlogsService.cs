@@ -177,6 +177,7 @@ namespace BusinessLayer.Blogs
                         var url = _context.URLMapping.Where(p => p.TypeId == blogs.BlogID && p.Type == 1).FirstOrDefault();
                         url.Url = blogs.BlogUrl;
                         url.Type = 1;
+                        url.ModifiedBy = LoginUserId;
                         _context.URLMapping.Update(url);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {

@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ModelLayer.DatabaseModels
 {
@@ -6,5 +7,9 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long CategoryClientMappingId { get; set; }
+        public long CategoryId { get; set; }
+        public long ClientId { get; set; }
+        [ForeignKey("ClientId")]
+        public Clients Clients { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -6,5 +7,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long ClientID { get; set; }
+        public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -6,5 +7,13 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long URLMappingId { get; set; }
+        public string Url { get; set; }
+        public int Type { get; set; }
+        public long TypeId { get; set; }
+        public long CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; } = DateTime.UtcNow;
+        public long ModifiedBy { get; set; }
+        public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
+        public bool IsValid { get; set; } = true;
     }
 }

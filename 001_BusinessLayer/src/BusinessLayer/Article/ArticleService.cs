@@ -3,7 +3,6 @@ using HtmlAgilityPack;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
-using ModelLayer.Model;
 using ModelLayer.ResponseModel;
 using Newtonsoft.Json;
 using System;

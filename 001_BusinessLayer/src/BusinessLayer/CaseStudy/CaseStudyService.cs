@@ -181,6 +181,7 @@ namespace BusinessLayer.CaseStudy
                         URLMapping uRLMapping = _context.URLMapping.Where(p => p.TypeId == caseStudy.CaseStudyID && p.Type == 3).FirstOrDefault();
                         uRLMapping.Url = caseStudy.Url;
                         uRLMapping.Type = 3;
+                        uRLMapping.ModifiedBy = LoginUserId;
                         _context.Update(uRLMapping);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {

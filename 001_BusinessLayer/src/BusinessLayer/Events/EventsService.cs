@@ -210,8 +210,8 @@ namespace BusinessLayer.Events
                 try
                 {
                     ModelLayer.DatabaseModels.Events result = await _context.Events.FindAsync(events.EventsId);
-                    result.ModifiedBy = LoginUserId;
-                    result.ModifiedDate = DateTime.UtcNow;
+                    events.ModifiedBy = LoginUserId;
+                    events.ModifiedDate = DateTime.UtcNow;
                     _context.Entry(result).CurrentValues.SetValues(events);
                     _context.Update(result);
                     if (Convert.ToBoolean(await _context.SaveChangesAsync()))

@@ -165,17 +165,17 @@ namespace BusinessLayer.TallazoNews
         {
             try
             {
-                if (await _context.Article.CountAsync(p => p.IsValid == true && p.IsActive == true) > 0)
+                if (await _context.TallazoNews.CountAsync(p => p.IsValid == true && p.IsActive == true) > 0)
                 {
                     ResponseMessage.IsSuccess = true;
-                    ResponseMessage.Data = JsonConvert.SerializeObject(await _context.Article
+                    ResponseMessage.Data = JsonConvert.SerializeObject(await _context.TallazoNews
                                                         .Where(p => p.IsValid == true && p.IsActive == true).ToListAsync());
 
                 }
                 else
                 {
                     ResponseMessage.IsSuccess = false;
-                    ResponseMessage.ErrorMessage = Messages.NoDataFound.Replace("@Type", "Article");
+                    ResponseMessage.ErrorMessage = Messages.NoDataFound.Replace("@Type", "TallazoNews");
                 }
                 return JsonConvert.SerializeObject(ResponseMessage);
             }

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.WebsiteViewModel;
-using ModelLayer.DataModel;
 using UtilityLayer;
 
 namespace BusinessLayer.Testimonial
@@ -172,6 +171,7 @@ namespace BusinessLayer.Testimonial
             }
             else if (await _context.Testimonial.AnyAsync(p => p.TestimonialId == testimonial.TestimonialId))
             {
+                testimonial.ModifiedBy = LoginUserId;
                 _context.Entry(testimonial).State = EntityState.Detached;
                 _context.Update(testimonial);
                 if (Convert.ToBoolean(_context.SaveChanges()))
@@ -229,7 +229,7 @@ namespace BusinessLayer.Testimonial
         {
             try
             {
-                List<Clients> Clients = new List<Clients>();
+                List<ModelLayer.DatabaseModels.Clients> Clients = new List<ModelLayer.DatabaseModels.Clients>();
 
                 if (CategoryId > 0)
                 {
@@ -244,7 +244,7 @@ namespace BusinessLayer.Testimonial
                 {
                     Testimonials = await _context.Testimonial.Where(p => p.IsValid == true).OrderByDescending(p => p.ModifiedDate).Take(5).ToListAsync(),
                     Client = Clients,
-                    Insights = await _context.Insights.Where(p => p.IsValid == true).Select(p => new Insights { CardImage = p.CardImage, InsightTitle = p.InsightTitle, InsightUrl = p.InsightUrl, ShortDescription = p.ShortDescription, ModifiedDate = p.ModifiedDate }).OrderByDescending(p => p.ModifiedDate).Take(5).ToListAsync()
+                    Insights = await _context.Insights.Where(p => p.IsValid == true).Select(p => new ModelLayer.DatabaseModels.Insights { CardImage = p.CardImage, InsightTitle = p.InsightTitle, InsightUrl = p.InsightUrl, ShortDescription = p.ShortDescription, ModifiedDate = p.ModifiedDate }).OrderByDescending(p => p.ModifiedDate).Take(5).ToListAsync()
                 };
                 ResponseMessage.IsSuccess = true;
                 ResponseMessage.Data = JsonConvert.SerializeObject(HomePage, new JsonSerializerSettings()

@@ -274,7 +274,7 @@ namespace BusinessLayer.News
         /// <returns></returns>
         public async Task<string> GetNewsLatestList(Int64 currentItemId,Int32 industry,DateTime currentItemCreatedDate)
         {
-            if (await _context.Insights.AnyAsync(p => p.IsValid == true))
+            if (await _context.News.AnyAsync(p => p.IsValid == true))
             {
                 if (industry > 0)
                 {

@@ -1,0 +1,66 @@
+using System;
+using System.Threading.Tasks;
+using BusinessLayer.News;
+using Microsoft.AspNetCore.Mvc;
+
+namespace MRR_CMS_API.Controllers
+{
+    [Route("api/[controller]")]
+    [ApiController]
+    public class NewsController : ControllerBase
+    {
+        private readonly INews _news;
+        public NewsController(INews news) { _news = news; }
+
+        [HttpPost("Add")]
+        public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.News News, long LoginUserId)
+            => Content(await _news.Add(News, LoginUserId), "application/json");
+
+        [HttpGet("GetDataById")]
+        public async Task<IActionResult> GetDataById(long NewsId)
+            => Content(await _news.GetDataById(NewsId), "application/json");
+
+        [HttpPost("Update")]
+        public async Task<IActionResult> Update([FromBody] ModelLayer.DatabaseModels.News News, long LoginUserId)
+            => Content(await _news.Update(News, LoginUserId), "application/json");
+
+        [HttpPost("Delete")]
+        public async Task<IActionResult> Delete(long NewsId, long LoginUserId)
+            => Content(await _news.Delete(NewsId, LoginUserId), "application/json");
+
+        [HttpGet("GetNewsData")]
+        public async Task<IActionResult> GetNewsData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir)
+        {
+            var result = await _news.GetNewsData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
+            return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpGet("GetNewsDataByUrl")]
+        public async Task<IActionResult> GetNewsDataByUrl(string Url)
+            => Content(await _news.GetNewsDataByUrl(Url), "application/json");
+
+        [HttpGet("GetNewsDataById")]
+        public async Task<IActionResult> GetNewsDataById(long NewsId)
+            => Content(await _news.GetNewsDataById(NewsId), "application/json");
+
+        [HttpGet("GetIndustryByParentId")]
+        public IActionResult GetIndustryByParentId(long IndustryId)
+            => Content(_news.GetIndustryByParentId(IndustryId), "application/json");
+
+        // The overload with an industry (its own route: two actions cannot share one).
+        [HttpGet("GetNewsDataByIndustry")]
+        public async Task<IActionResult> GetNewsData(int Industry, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir)
+        {
+            var result = await _news.GetNewsData(Industry, SearchText, PageNumber, PageSize, OrderBy, OrderDir);
+            return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpGet("GetNewsLatestList")]
+        public async Task<IActionResult> GetNewsLatestList(long currentItemId, int industry, DateTime currentItemCreatedDate)
+            => Content(await _news.GetNewsLatestList(currentItemId, industry, currentItemCreatedDate), "application/json");
+
+        [HttpGet("List")]
+        public async Task<IActionResult> List()
+            => Content(await _news.List(), "application/json");
+    }
+}
