@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -10,5 +11,9 @@ namespace ModelLayer.DatabaseModels
         public int Type { get; set; }
         public long TypeId { get; set; }
         public long ModifiedBy { get; set; }
+        public long CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; } = DateTime.UtcNow;
+        public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
+        public bool IsValid { get; set; } = true;
     }
 }

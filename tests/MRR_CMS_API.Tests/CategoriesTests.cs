@@ -32,7 +32,7 @@ namespace MRR_CMS_API.Tests
             using (var scope = api.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<DatabaseContext>();
-                context.Insights.Add(new Insights { CategoryId = child, IsActive = true });
+                context.Insights.Add(new Insights { CategoryID = child, IsActive = true });
                 context.SaveChanges();
             }
             Assert.Equal("Solar", (string)(await api.Get("/api/Categories/GetCategoryListData")).DataOf().Single()["Text"]);
