@@ -2,6 +2,7 @@ using System;
 using BusinessLayer;
 using BusinessLayer.ChangesLogs;
 using BusinessLayer.Faqs;
+using BusinessLayer.MRRReports;
 using BusinessLayer.Placeholders;
 using DataLayer;
 using Microsoft.AspNetCore.Builder;
@@ -22,6 +23,7 @@ builder.Services.AddDbContext<DatabaseContext>((provider, options) =>
 builder.Services.AddScoped<IPlaceholder, PlaceholderService>();
 builder.Services.AddScoped<IFaqs, FaqsService>();
 builder.Services.AddScoped<IChangesLogs, ChangesLogsService>();
+builder.Services.AddScoped<IMRRReports, MRRReportService>();
 
 var app = builder.Build();
 

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -6,5 +7,12 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long BlogID { get; set; }
+        public string BlogTitle { get; set; }
+        public string BlogUrl { get; set; }
+        public int BlogStatus { get; set; }
+        public long LanguageId { get; set; }
+        public DateTime PublishedDate { get; set; }
+        public bool IsActive { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

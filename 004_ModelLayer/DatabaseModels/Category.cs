@@ -6,5 +6,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long CategoryId { get; set; }
+        public string CategoryName { get; set; }
+        public string Url { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long LanguageID { get; set; }
+        public string LanguageCode { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

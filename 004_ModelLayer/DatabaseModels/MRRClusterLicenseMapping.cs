@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ModelLayer.DatabaseModels
 {
@@ -6,5 +7,10 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long ClusterLicenseMappingID { get; set; }
+        public long ClusterId { get; set; }
+        public long LicenseId { get; set; }
+        [ForeignKey("LicenseId")]
+        public License License { get; set; }
+        public decimal ClusterPrice { get; set; }
     }
 }

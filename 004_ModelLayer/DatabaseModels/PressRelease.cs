@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelLayer.DatabaseModels
@@ -6,5 +7,12 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long PRId { get; set; }
+        public string Title { get; set; }
+        public string Url { get; set; }
+        public int status { get; set; }
+        public long LanguageId { get; set; }
+        public DateTime PublishedDate { get; set; }
+        public bool IsActive { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -6,5 +6,8 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long ReportResearchDataTypeMappingId { get; set; }
+        public long ReportId { get; set; }
+        public long ResearchDataTypeId { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -6,5 +6,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long ResearchDataTypeId { get; set; }
+        public string ResearchDataTypeName { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

@@ -6,5 +6,7 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long SegmentDataTypeId { get; set; }
+        public string SegmentDataName { get; set; }
+        public bool IsValid { get; set; } = true;
     }
 }

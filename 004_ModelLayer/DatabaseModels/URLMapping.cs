@@ -6,5 +6,8 @@ namespace ModelLayer.DatabaseModels
     {
         [Key]
         public long URLMappingId { get; set; }
+        public string Url { get; set; }
+        public long TypeId { get; set; }
+        public int Type { get; set; }
     }
 }

@@ -11,9 +11,9 @@ using UtilityLayer;
 using UtilityLayer.Extensions;
 using UtilityLayer.StaticMessages;
 
-namespace BusinessLayer.CYBEDORReports
+namespace BusinessLayer.MRRReports
 {
-    public partial class CYBEDORReportService : IMRRReports
+    public partial class MRRReportService : IMRRReports
     {
         public async Task<string> AddAndUpdateMapSegmentationData(long ReportId, long SegmentationSelectId, string SegmentationType, long LoginUserId)
         {
@@ -79,10 +79,10 @@ namespace BusinessLayer.CYBEDORReports
         {
             try
             {
-                if (await _context.CYBEDORReports.AnyAsync(p => p.ReportId == ReportId))
+                if (await _context.MRRReports.AnyAsync(p => p.ReportId == ReportId))
                 {
-                    ModelLayer.DatabaseModels.CYBEDORReports s = new ModelLayer.DatabaseModels.CYBEDORReports();
-                    s = await _context.CYBEDORReports.Where(p => p.ReportId == ReportId).FirstOrDefaultAsync();
+                    ModelLayer.DatabaseModels.MRRReports s = new ModelLayer.DatabaseModels.MRRReports();
+                    s = await _context.MRRReports.Where(p => p.ReportId == ReportId).FirstOrDefaultAsync();
                     s.PRId = PrId;
 
                     _context.Update(s);
@@ -115,10 +115,10 @@ namespace BusinessLayer.CYBEDORReports
         {
             try
             {
-                if (await _context.CYBEDORReports.AnyAsync(p => p.ReportId == ReportId))
+                if (await _context.MRRReports.AnyAsync(p => p.ReportId == ReportId))
                 {
-                    ModelLayer.DatabaseModels.CYBEDORReports s = new ModelLayer.DatabaseModels.CYBEDORReports();
-                    s = await _context.CYBEDORReports.Where(p => p.ReportId == ReportId).FirstOrDefaultAsync();
+                    ModelLayer.DatabaseModels.MRRReports s = new ModelLayer.DatabaseModels.MRRReports();
+                    s = await _context.MRRReports.Where(p => p.ReportId == ReportId).FirstOrDefaultAsync();
                     s.ArticleID = ArticleID;
 
                     _context.Update(s);
@@ -151,14 +151,14 @@ namespace BusinessLayer.CYBEDORReports
         {
             try
             {
-                if (!await _context.CYBEDORReports.AnyAsync(p => p.ReportId == Id))
+                if (!await _context.MRRReports.AnyAsync(p => p.ReportId == Id))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "CYBEDOR Reports");
                 }
                 else
                 {
-                    ModelLayer.DatabaseModels.CYBEDORReports delete = await _context.CYBEDORReports.FindAsync(Id);
+                    ModelLayer.DatabaseModels.MRRReports delete = await _context.MRRReports.FindAsync(Id);
                     var URL = await _context.URLMapping.Where(p => p.TypeId == Id && p.Type == 2).ToListAsync();
                     if (delete != null)
                     {
@@ -237,14 +237,14 @@ namespace BusinessLayer.CYBEDORReports
         {
             try
             {
-                if (!await _context.CYBEDORReports.AnyAsync(p => p.ReportId == Id))
+                if (!await _context.MRRReports.AnyAsync(p => p.ReportId == Id))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "CYBEDOR Reports");
                 }
                 else
                 {
-                    ModelLayer.DatabaseModels.CYBEDORReports restore = await _context.CYBEDORReports.Where(p => p.ReportId == Id).FirstOrDefaultAsync();
+                    ModelLayer.DatabaseModels.MRRReports restore = await _context.MRRReports.Where(p => p.ReportId == Id).FirstOrDefaultAsync();
                     var URL = await _context.URLMapping.Where(p => p.TypeId == Id && p.Type == 2).AnyAsync();
                     if (URL)
                     {
@@ -285,7 +285,7 @@ namespace BusinessLayer.CYBEDORReports
         {
             try
             {
-                var model = _context.CYBEDORReports.Find(Id);
+                var model = _context.MRRReports.Find(Id);
                 if (model != null)
                 {
                     model.Image = FileUrl.ToLower();
@@ -326,16 +326,16 @@ namespace BusinessLayer.CYBEDORReports
                     SearchText = string.Empty;
                 }
                 int TotalCount = 0;
-                List<CYBEDORReportsListData> reports = new List<CYBEDORReportsListData>();
+                List<MRRReportsListData> reports = new List<MRRReportsListData>();
                 bool hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null";
 
-                TotalCount = await _context.CYBEDORReports.Include(p => p.Registration).Include(p => p.Category).Include(p => p.CYBEDORCluster).ThenInclude(p => p.CYBEDORClusterLicenseMapping)
+                TotalCount = await _context.MRRReports.Include(p => p.Registration).Include(p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping)
                                                       .Where(p => p.IsValid == false && (p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) || p.Category.CategoryName.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Category.CategoryName.ToLower()))).CountAsync();
 
-                reports = await _context.CYBEDORReports.Include(p => p.Registration).Include(p => p.Category).Include(p => p.CYBEDORCluster).ThenInclude(p => p.CYBEDORClusterLicenseMapping)
+                reports = await _context.MRRReports.Include(p => p.Registration).Include(p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping)
                                                      .Where(p => p.IsValid == false && (p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) || p.Category.CategoryName.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Category.CategoryName.ToLower())))
                                                      .OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize)
-                                                     .Select(p => new CYBEDORReportsListData
+                                                     .Select(p => new MRRReportsListData
                                                      {
                                                          ReportId = p.ReportId,
                                                          Category = p.Category.CategoryName,
@@ -347,7 +347,7 @@ namespace BusinessLayer.CYBEDORReports
                                                          CreatedDate = p.CreatedDate,
                                                          ModifiedDate = p.ModifiedDate,
                                                          ClusterId = p.ClusterId,
-                                                         ClusterName = p.CYBEDORCluster.ClusterName,
+                                                         ClusterName = p.MRRCluster.ClusterName,
                                                          RegistrationName = p.Registration.Name,
                                                      }).ToListAsync();
                 return new Tuple<string, int>(reports.SerializeObjectWithLoopHandling(), TotalCount);

@@ -6,12 +6,13 @@ using ModelLayer.DatabaseModels;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Reflection;
+using System.Linq.Dynamic.Core;
 
-namespace BusinessLayer.CYBEDORReports
+namespace BusinessLayer.MRRReports
 {
-    public partial class CYBEDORReportService : IMRRReports
+    public partial class MRRReportService : IMRRReports
     {
-        public async Task<string> CYBEDORReportMainData(string SearchText)
+        public async Task<string> MRRReportMainData(string SearchText)
         {
             ///get language id (English)
 
@@ -27,13 +28,13 @@ namespace BusinessLayer.CYBEDORReports
 
             var ReportData = new ReportDataModel();
 
-            ReportData.Reports = await _context.CYBEDORReports
+            ReportData.Reports = await _context.MRRReports
                 .Where(p => EF.Functions.Like(p.Title, string.Format("%{0}%", txtSearch))
                 && p.IsValid == true
                 && p.IsActive == true
                 && p.Status == 1
                 && p.LanguageId == languageId)
-                .Select(r => new ModelLayer.DatabaseModels.CYBEDORReports {ReportId=r.ReportId,Title=r.Title,Url=r.Url })
+                .Select(r => new ModelLayer.DatabaseModels.MRRReports {ReportId=r.ReportId,Title=r.Title,Url=r.Url })
                 .Take(25)
                 .ToListAsync();
 
@@ -69,7 +70,7 @@ namespace BusinessLayer.CYBEDORReports
             ResponseMessage.Data = JsonConvert.SerializeObject(ReportData);
             return JsonConvert.SerializeObject(ResponseMessage);
         }
-        public async Task<Tuple<string, int>> GetCYBEDORReports(long CategoryId, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir)
+        public async Task<Tuple<string, int>> GetMRRReports(long CategoryId, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir)
         {
             int totalCount;
 
@@ -81,7 +82,7 @@ namespace BusinessLayer.CYBEDORReports
             bool hasSearchText = !string.IsNullOrEmpty(SearchText);
 
 
-            totalCount = await _context.CYBEDORReports
+            totalCount = await _context.MRRReports
                 .Where(p => p.LanguageId == languageId
                           //  category id =0
                           && ((CategoryId == 0
@@ -98,7 +99,7 @@ namespace BusinessLayer.CYBEDORReports
                 .CountAsync();
 
 
-            var CYBEDORReportsList = await _context.CYBEDORReports
+            var MRRReportsList = await _context.MRRReports
                                 .Where(p => p.LanguageId == languageId
                                           
                                            
@@ -114,7 +115,7 @@ namespace BusinessLayer.CYBEDORReports
                                           && p.IsValid == true
                                           && p.Status == (byte)ModelLayer.Model.MReport.Status.Approved
                                     )
-                                .Select(r => new CYBEDORReportsListData
+                                .Select(r => new MRRReportsListData
                                 {
                                     ReportId = r.ReportId,
                                     Title = r.Title,
@@ -127,7 +128,7 @@ namespace BusinessLayer.CYBEDORReports
                                     .ToListAsync();
 
 
-            var ReportData = new { Reports = CYBEDORReportsList };
+            var ReportData = new { Reports = MRRReportsList };
 
             ResponseMessage.Data = JsonConvert.SerializeObject(ReportData);
             ResponseMessage.RecordsTotal = totalCount;
@@ -141,7 +142,7 @@ namespace BusinessLayer.CYBEDORReports
         {
             var property = string.IsNullOrWhiteSpace(orderBy)
                 ? null
-                : typeof(CYBEDORReportsListData).GetProperty(orderBy.Trim(), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                : typeof(MRRReportsListData).GetProperty(orderBy.Trim(), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
             if (property == null)
                 throw new ArgumentException("Unknown sort column.", nameof(orderBy));
 

@@ -14,16 +14,16 @@ using Newtonsoft.Json.Linq;
 using HtmlAgilityPack;
 using static ModelLayer.UtilityModel.OrganizationModel;
 
-namespace BusinessLayer.CYBEDORReports
+namespace BusinessLayer.MRRReports
 {
-    public partial class CYBEDORReportService : IMRRReports
+    public partial class MRRReportService : IMRRReports
     {
-        public async Task<string> GetCYBEDORReportListData(long Id)
+        public async Task<string> GetMRRReportListData(long Id)
         {
             try
             {
                 string response;
-                var report = await _context.CYBEDORReports.AsNoTracking().Where(p => p.ReportId == Id).Select(p => new { p.ReportId, p.Description, p.Title }).FirstOrDefaultAsync();
+                var report = await _context.MRRReports.AsNoTracking().Where(p => p.ReportId == Id).Select(p => new { p.ReportId, p.Description, p.Title }).FirstOrDefaultAsync();
                 if (report != null)
                 {
                     var model = new ReportDataBindingModel
@@ -48,12 +48,12 @@ namespace BusinessLayer.CYBEDORReports
             }
         }
 
-        public async Task<string> GetCYBEDORReportEditData(long Id)
+        public async Task<string> GetMRRReportEditData(long Id)
         {
             try
             {
                 string response;
-                var report = await _context.CYBEDORReports.AsNoTracking().Where(p => p.ReportId == Id).Select(p => new { p.ReportId, p.Description }).FirstOrDefaultAsync();
+                var report = await _context.MRRReports.AsNoTracking().Where(p => p.ReportId == Id).Select(p => new { p.ReportId, p.Description }).FirstOrDefaultAsync();
                 if (report != null)
                 {
                     HtmlDocument htmlDoc = new HtmlDocument();
@@ -73,7 +73,7 @@ namespace BusinessLayer.CYBEDORReports
                     {
                         ReportId = report.ReportId,
                         SegmentDataList = data,
-                        SegmentDataTypeList = _context.SegmentDataTypes.Where(p => p.IsValid).Select(p => new TextValueBindingModel { Value = p.SegmentDataId, Text = p.SegmentDataName }).ToList()
+                        SegmentDataTypeList = _context.SegmentDataTypes.Where(p => p.IsValid).Select(p => new TextValueBindingModel { Value = p.SegmentDataTypeId, Text = p.SegmentDataName }).ToList()
                     };
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.Data = JsonConvert.SerializeObject(model, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
@@ -92,11 +92,11 @@ namespace BusinessLayer.CYBEDORReports
             }
         }
 
-        public async Task<string> GetCYBEDORReportSegmentData(long Id)
+        public async Task<string> GetMRRReportSegmentData(long Id)
         {
             try
             {
-                var report = await _context.CYBEDORReports.AsNoTracking().Where(p => p.ReportId == Id).Select(p => new { p.ReportId, p.Description, p.Title }).FirstOrDefaultAsync();
+                var report = await _context.MRRReports.AsNoTracking().Where(p => p.ReportId == Id).Select(p => new { p.ReportId, p.Description, p.Title }).FirstOrDefaultAsync();
                 if (report != null)
                 {
                     var segmentationDataValueList = await _context.NewReportSegmentationDataMapping.Include(p => p.SegmentDataType).Where(p => p.IsValid && p.ReportId == report.ReportId).ToListAsync();

@@ -9,11 +9,9 @@ using HtmlAgilityPack;
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using UtilityLayer.InputModels.MRRReports;
 using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Threading.Tasks;
-using UtilityLayer.OutputModels;
 #endregion
 namespace BusinessLayer.MRRReports
 {

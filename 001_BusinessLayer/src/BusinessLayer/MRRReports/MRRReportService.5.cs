@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
-using ModelLayer.RequestModels;
 using Newtonsoft.Json;
 using System;
 using System.Linq;
@@ -55,7 +54,7 @@ namespace BusinessLayer.MRRReports
                     var resultQuery = _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.Category).Include(p => p.MRRCluster.MRRClusterLicenseMapping).Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId);
 
                     reportData.TotalReportsCount = resultQuery.Count();
-                    reportData.ReportData = await resultQuery.Skip((PageIndex - 1) * PageSize).Take(PageSize).OrderByDescending(p => p.PublishedDate).Select(p => new MRRReportsListData()
+                    reportData.ReportData = await resultQuery.OrderByDescending(p => p.PublishedDate).Skip((PageIndex - 1) * PageSize).Take(PageSize).Select(p => new MRRReportsListData()
                     {
                         ReportId = p.ReportId,
                         Url = p.Url,
@@ -66,44 +65,44 @@ namespace BusinessLayer.MRRReports
                     }).ToListAsync();
                 }
 
-                if (await _context.PressRelease.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId))
+                if (await _context.PressReleases.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.status == 1 && p.IsActive == true && p.LanguageId == languageId))
                 {
-                    var resultQuery = _context.PressRelease.Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId);
+                    var resultQuery = _context.PressReleases.Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.status == 1 && p.IsActive == true && p.LanguageId == languageId);
 
                     reportData.TotalPressCount = resultQuery.Count();
-                    reportData.PressReleaseData = await resultQuery.Skip((PageIndex - 1) * PageSize).Take(PageSize).OrderByDescending(p => p.PublishedDate).Select(p => new PressReleaseListData()
+                    reportData.PressReleaseData = await resultQuery.OrderByDescending(p => p.PublishedDate).Skip((PageIndex - 1) * PageSize).Take(PageSize).Select(p => new PressReleaseListData()
                     {
-                        PressReleaseId = p.PressReleaseId,
+                        PressReleaseId = p.PRId,
                         Url = p.Url,
                         Title = p.Title,
                         PublishedDate = p.PublishedDate
                     }).ToListAsync();
                 }
 
-                if (await _context.Blogs.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId))
+                if (await _context.Blogs.AnyAsync(p => p.BlogTitle.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.BlogStatus == 1 && p.IsActive == true && p.LanguageId == languageId))
                 {
-                    var resultQuery = _context.Blogs.Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId);
+                    var resultQuery = _context.Blogs.Where(p => p.BlogTitle.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.BlogStatus == 1 && p.IsActive == true && p.LanguageId == languageId);
 
                     reportData.TotalBlogsCount = resultQuery.Count();
-                    reportData.BlogData = await resultQuery.Skip((PageIndex - 1) * PageSize).Take(PageSize).OrderByDescending(p => p.PublishedDate).Select(p => new BlogsListData()
+                    reportData.BlogData = await resultQuery.OrderByDescending(p => p.PublishedDate).Skip((PageIndex - 1) * PageSize).Take(PageSize).Select(p => new BlogsListData()
                     {
-                        BlogId = p.BlogId,
-                        Url = p.Url,
-                        Title = p.Title,
+                        BlogId = p.BlogID,
+                        Url = p.BlogUrl,
+                        Title = p.BlogTitle,
                         PublishedDate = p.PublishedDate
                     }).ToListAsync();
                 }
 
-                if (await _context.Insight.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId))
+                if (await _context.Insights.AnyAsync(p => p.InsightTitle.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId))
                 {
-                    var resultQuery = _context.Insight.Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId);
+                    var resultQuery = _context.Insights.Where(p => p.InsightTitle.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId);
 
                     reportData.TotalInsightsCount = resultQuery.Count();
-                    reportData.InsightData = await resultQuery.Skip((PageIndex - 1) * PageSize).Take(PageSize).OrderByDescending(p => p.PublishedDate).Select(p => new InsightsListData()
+                    reportData.InsightData = await resultQuery.OrderByDescending(p => p.PublishedDate).Skip((PageIndex - 1) * PageSize).Take(PageSize).Select(p => new InsightsListData()
                     {
-                        InsightId = p.InsightId,
-                        Url = p.Url,
-                        Title = p.Title,
+                        InsightId = p.InsightID,
+                        Url = p.InsightUrl,
+                        Title = p.InsightTitle,
                         PublishedDate = p.PublishedDate
                     }).ToListAsync();
                 }

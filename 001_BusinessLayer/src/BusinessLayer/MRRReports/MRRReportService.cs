@@ -311,7 +311,7 @@ namespace BusinessLayer.MRRReports
                 if (await _context.Faqs.AnyAsync(p => p.IsValid == true))
                 {
 
-                    List<Faqs> data = await _context.Faqs.Where(p => p.IsValid == true && p.ContentId == Id && p.TypeId == 3).ToListAsync();
+                    List<ModelLayer.DatabaseModels.Faqs> data = await _context.Faqs.Where(p => p.IsValid == true && p.ContentId == Id && p.TypeId == 3).ToListAsync();
 
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.Data = JsonConvert.SerializeObject(data);

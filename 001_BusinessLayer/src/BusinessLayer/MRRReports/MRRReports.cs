@@ -13,7 +13,7 @@ using System.Net.Http;
 
 namespace BusinessLayer.MRRReports
 {
-    public interface IMRRReports
+    public partial interface IMRRReports
     {
         Task<string> Add(ModelLayer.DatabaseModels.MRRReports mRRReports, string CategoryIdMapping, long LoginUserId);
         Task<string> AddGraph(string GraphTitle, long ReportId, int TypeId, string XTitle, string YTitle, string Data, long LoginUserId);

@@ -10,24 +10,24 @@ using UtilityLayer.StaticMessages;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.ResponseModel;
 
-namespace BusinessLayer.CYBEDORReports
+namespace BusinessLayer.MRRReports
 {
-    public partial class CYBEDORReportService : IMRRReports
+    public partial class MRRReportService : IMRRReports
     {
         private readonly DatabaseContext _context;
         private readonly ModelLayer.ResponseModel.ResponseModel ResponseMessage = new ModelLayer.ResponseModel.ResponseModel();
-        public CYBEDORReportService(DatabaseContext DatabaseContext)
+        public MRRReportService(DatabaseContext DatabaseContext)
         {
             _context = DatabaseContext;
         }
 
-        public async Task<string> Add(ModelLayer.DatabaseModels.CYBEDORReports cybeDorReports, string CategoryIdMapping, long LoginUserId)
+        public async Task<string> Add(ModelLayer.DatabaseModels.MRRReports cybeDorReports, string CategoryIdMapping, long LoginUserId)
         {
             try
             {
-                if (await _context.CYBEDORReports.AnyAsync(p => p.Title == cybeDorReports.Title && p.IsValid == true))
+                if (await _context.MRRReports.AnyAsync(p => p.Title == cybeDorReports.Title && p.IsValid == true))
                 {
-                    if (await _context.CYBEDORReports.AnyAsync(p => p.Title == cybeDorReports.Title && p.IsValid == true && p.Status == (int)CYBEDORReportStatusEnum.Draft))
+                    if (await _context.MRRReports.AnyAsync(p => p.Title == cybeDorReports.Title && p.IsValid == true && p.Status == (int)MRRReportStatusEnum.Draft))
                     {
                         ResponseMessage.IsSuccess = false;
                         ResponseMessage.ErrorMessage= Messages.CustomMessage.Replace("@Type", "Report Already Exists in Draft");
@@ -38,9 +38,9 @@ namespace BusinessLayer.CYBEDORReports
                         ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", cybeDorReports.Title);
                     }
                 }
-                else if (await _context.CYBEDORReports.AnyAsync(p => p.Url == cybeDorReports.Url && p.IsValid == true))
+                else if (await _context.MRRReports.AnyAsync(p => p.Url == cybeDorReports.Url && p.IsValid == true))
                 {
-                    if (await _context.CYBEDORReports.AnyAsync(p => p.Url == cybeDorReports.Url && p.IsValid == true && p.Status == (int)CYBEDORReportStatusEnum.Draft))
+                    if (await _context.MRRReports.AnyAsync(p => p.Url == cybeDorReports.Url && p.IsValid == true && p.Status == (int)MRRReportStatusEnum.Draft))
                     {
                         ResponseMessage.IsSuccess = false;
                         ResponseMessage.ErrorMessage = Messages.CustomMessage.Replace("@Type", "Report Already Exists in Draft");
@@ -52,16 +52,16 @@ namespace BusinessLayer.CYBEDORReports
                     }
                     
                 }
-                else if (await _context.URLMapping.AnyAsync(p => p.Url == cybeDorReports.Url && p.Type == (int)URLRedirectTypeEnum.CYBEDORReports))
+                else if (await _context.URLMapping.AnyAsync(p => p.Url == cybeDorReports.Url && p.Type == (int)URLRedirectTypeEnum.MRRReports))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", cybeDorReports.Url);
                 }
                 else
                 {
-                    if (await _context.CYBEDORCluster.AnyAsync(p => p.IsDefault == true && p.IsActive == true && p.IsValid == true))
+                    if (await _context.MRRCluster.AnyAsync(p => p.IsDefault == true && p.IsActive == true && p.IsValid == true))
                     {
-                        cybeDorReports.ClusterId = _context.CYBEDORCluster.Where(p => p.IsDefault == true && p.IsActive == true && p.IsValid == true).FirstOrDefault().ClusterId;
+                        cybeDorReports.ClusterId = _context.MRRCluster.Where(p => p.IsDefault == true && p.IsActive == true && p.IsValid == true).FirstOrDefault().ClusterId;
                     }
                     using (var Transaction = await _context.Database.BeginTransactionAsync())
                     {
@@ -79,10 +79,10 @@ namespace BusinessLayer.CYBEDORReports
                         await _context.AddAsync(cybeDorReports);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {
-                            if (!string.IsNullOrEmpty(cybeDorReports.CYBEDORReportDataAvailabilitySelectionFieldIds))
+                            if (!string.IsNullOrEmpty(cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds))
                             {
                                 List<ReportResearchDataTypeMapping> reportResearchDataTypeMappings = new List<ReportResearchDataTypeMapping>();
-                                foreach (var item in cybeDorReports.CYBEDORReportDataAvailabilitySelectionFieldIds.Split(","))
+                                foreach (var item in cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds.Split(","))
                                 {
                                     ReportResearchDataTypeMapping reportResearchDataTypeMapping = new ReportResearchDataTypeMapping()
                                     {
@@ -104,7 +104,7 @@ namespace BusinessLayer.CYBEDORReports
                             URLMapping url = new URLMapping()
                             {
                                 TypeId = cybeDorReports.ReportId,
-                                Type = (int)URLRedirectTypeEnum.CYBEDORReports,
+                                Type = (int)URLRedirectTypeEnum.MRRReports,
                                 Url = cybeDorReports.Url
                             };
                             _context.Add(url);
@@ -149,15 +149,15 @@ namespace BusinessLayer.CYBEDORReports
         {
             try
             {
-                var result = _context.CYBEDORGraphs.Where(p => p.CYBEDORReportId == ReportId && p.CYBEDORGraphTypeId == TypeId && p.IsValid == true).FirstOrDefault();
-                CYBEDORGraphs cybedorGraph;
+                var result = _context.MRRGraphs.Where(p => p.MRRReportId == ReportId && p.MRRGraphTypeId == TypeId && p.IsValid == true).FirstOrDefault();
+                MRRGraphs cybedorGraph;
                 if (result != null)
                 {
                     result.GraphTitle = GraphTitle;
-                    result.CYBEDORReportId = ReportId; ;
-                    result.CYBEDORGraphTypeId = TypeId;
-                    result.CYBEDORGraphX = XTitle;
-                    result.CYBEDORGraphY = YTitle;
+                    result.MRRReportId = ReportId; ;
+                    result.MRRGraphTypeId = TypeId;
+                    result.MRRGraphX = XTitle;
+                    result.MRRGraphY = YTitle;
                     result.GraphData = Data;
                     result.ModifiedBy = LoginUserId;
                     result.ModifiedDate = DateTime.Now;
@@ -165,20 +165,20 @@ namespace BusinessLayer.CYBEDORReports
                 }
                 else
                 {
-                    CYBEDORGraphs obj = new CYBEDORGraphs
+                    MRRGraphs obj = new MRRGraphs
                     {
                         GraphTitle = GraphTitle,
-                        CYBEDORReportId = ReportId,
-                        CYBEDORGraphTypeId = TypeId,
-                        CYBEDORGraphX = XTitle,
-                        CYBEDORGraphY = YTitle,
+                        MRRReportId = ReportId,
+                        MRRGraphTypeId = TypeId,
+                        MRRGraphX = XTitle,
+                        MRRGraphY = YTitle,
                         GraphData = Data,
                         ModifiedBy= LoginUserId,
                         ModifiedDate = DateTime.Now
                     };
                     await _context.AddAsync(obj);
                 }
-                cybedorGraph = _context.CYBEDORGraphs.Include(r=>r.CYBEDORReports).Where(r=>r.CYBEDORReports.ReportId==ReportId).FirstOrDefault();
+                cybedorGraph = _context.MRRGraphs.Include(r=>r.MRRReports).Where(r=>r.MRRReports.ReportId==ReportId).FirstOrDefault();
                 if (result != null && cybedorGraph != null)
                 {
                     _context.Entry(cybedorGraph).CurrentValues.SetValues(result);
@@ -201,12 +201,12 @@ namespace BusinessLayer.CYBEDORReports
             }
             return JsonConvert.SerializeObject(ResponseMessage);
         }
-        public async Task<string> Update(ModelLayer.DatabaseModels.CYBEDORReports cybeDorReports, string CategoryIdMapping, long LoginUserId)
+        public async Task<string> Update(ModelLayer.DatabaseModels.MRRReports cybeDorReports, string CategoryIdMapping, long LoginUserId)
         {
             var Transaction = await _context.Database.BeginTransactionAsync();
             try
             {
-                if (await _context.CYBEDORReports.AnyAsync(p => p.ReportId == cybeDorReports.ReportId))
+                if (await _context.MRRReports.AnyAsync(p => p.ReportId == cybeDorReports.ReportId))
                 {
                     cybeDorReports.ModifiedBy = LoginUserId;
                     cybeDorReports.ModifiedDate = DateTime.UtcNow;
@@ -241,7 +241,7 @@ namespace BusinessLayer.CYBEDORReports
                         cybeDorReports.TableOfContent = cybeDorReports.PlaceholderTableOfContent;
                     }
                     _context.Entry(cybeDorReports).State = EntityState.Detached; 
-                    var data = await _context.CYBEDORReports.FindAsync(cybeDorReports.ReportId);
+                    var data = await _context.MRRReports.FindAsync(cybeDorReports.ReportId);
                     data.ModifiedBy = LoginUserId;
                     data.ModifiedDate = DateTime.UtcNow;
                     _context.Entry(data).CurrentValues.SetValues(cybeDorReports);
@@ -261,10 +261,10 @@ namespace BusinessLayer.CYBEDORReports
                     {
                         _context.RemoveRange(get);
                     }
-                    if (!string.IsNullOrEmpty(cybeDorReports.CYBEDORReportDataAvailabilitySelectionFieldIds))
+                    if (!string.IsNullOrEmpty(cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds))
                     {
                         List<ReportResearchDataTypeMapping> reportResearchDataTypeMappings = new List<ReportResearchDataTypeMapping>();
-                        foreach (var item in cybeDorReports.CYBEDORReportDataAvailabilitySelectionFieldIds.Split(","))
+                        foreach (var item in cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds.Split(","))
                         {
                             ReportResearchDataTypeMapping reportResearchDataTypeMapping = new ReportResearchDataTypeMapping()
                             {
@@ -276,11 +276,11 @@ namespace BusinessLayer.CYBEDORReports
                         _context.AddRange(reportResearchDataTypeMappings);
                         
                     }
-                    var row = _context.URLMapping.Where(p => p.TypeId == cybeDorReports.ReportId && p.Type == (int)URLRedirectTypeEnum.CYBEDORReports).FirstOrDefault();
+                    var row = _context.URLMapping.Where(p => p.TypeId == cybeDorReports.ReportId && p.Type == (int)URLRedirectTypeEnum.MRRReports).FirstOrDefault();
                     if (row != null)
                     {
                         row.Url = cybeDorReports.Url;
-                        row.Type = (int)URLRedirectTypeEnum.CYBEDORReports;
+                        row.Type = (int)URLRedirectTypeEnum.MRRReports;
                         _context.Update(row);
                     }
                     if (Convert.ToBoolean(_context.SaveChanges()))

@@ -174,8 +174,8 @@ namespace BusinessLayer.MRRReports
                 }
                
                 query = OrderDir.ToLower() == "asc"
-                    ? query.OrderByDescending(p => p.Title)
-                    : query.OrderBy(p => p.Title);
+                    ? query.OrderBy(p => p.Title)
+                    : query.OrderByDescending(p => p.Title);
                 var totalCount = await query.CountAsync();
                 var mrrList = (await query
                  .Where(p =>( p.Title.ToLower().Contains("pricing report") || p.Title.ToLower().Contains("prices")))

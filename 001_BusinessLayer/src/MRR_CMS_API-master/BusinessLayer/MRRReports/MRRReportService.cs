@@ -11,7 +11,6 @@ using ModelLayer.UtilityModel;
 using UtilityLayer.StaticMessages;
 using UtilityLayer.Extensions;
 using HtmlAgilityPack;
-using ModelLayer.ReturnModels.ClusterData;
 
 namespace BusinessLayer.MRRReports
 {
@@ -174,7 +173,7 @@ namespace BusinessLayer.MRRReports
                             }
 
                         }
-                        urlMapping.UrlMappingId = 0;
+                        urlMapping.URLMappingId = 0;
                         urlMapping.TypeId = Clone.ReportId;
                         urlMapping.Type = 2;
                         urlMapping.Url = Clone.Url;

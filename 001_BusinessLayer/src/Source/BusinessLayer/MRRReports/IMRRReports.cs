@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 namespace BusinessLayer.MRRReports
 {
-    public interface IMRRReports
+    public partial interface IMRRReports
     {
         Task<Tuple<string, int>> GetMRRReportsListCount(int Status, string searchText, string ReportType);
 
