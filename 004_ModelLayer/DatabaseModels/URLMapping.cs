@@ -9,5 +9,6 @@ namespace ModelLayer.DatabaseModels
         public string Url { get; set; }
         public long TypeId { get; set; }
         public int Type { get; set; }
+        public long ModifiedBy { get; set; }
     }
 }

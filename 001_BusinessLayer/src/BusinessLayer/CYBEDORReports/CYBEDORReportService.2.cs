@@ -29,7 +29,7 @@ namespace BusinessLayer.MRRReports
             var ReportData = new ReportDataModel();
 
             ReportData.Reports = await _context.MRRReports
-                .Where(p => EF.Functions.Like(p.Title, string.Format("%{0}%", txtSearch))
+                .Where(p => EF.Functions.Like(p.Title.ToLower(), string.Format("%{0}%", txtSearch))
                 && p.IsValid == true
                 && p.IsActive == true
                 && p.Status == 1
@@ -39,7 +39,7 @@ namespace BusinessLayer.MRRReports
                 .ToListAsync();
 
             ReportData.PressReleases = await _context.PressReleases
-             .Where(p => EF.Functions.Like(p.Title, string.Format("%{0}%", txtSearch))
+             .Where(p => EF.Functions.Like(p.Title.ToLower(), string.Format("%{0}%", txtSearch))
              && p.IsValid == true
                 && p.IsActive == true
                 && p.status == 2)
@@ -48,7 +48,7 @@ namespace BusinessLayer.MRRReports
               .ToListAsync();
 
             ReportData.Blog = await _context.Blogs
-           .Where(p => EF.Functions.Like(p.BlogTitle, string.Format("%{0}%", txtSearch))
+           .Where(p => EF.Functions.Like(p.BlogTitle.ToLower(), string.Format("%{0}%", txtSearch))
            && p.IsValid == true
                 && p.IsActive == true
                 && p.BlogStatus == 2)
@@ -57,7 +57,7 @@ namespace BusinessLayer.MRRReports
             .ToListAsync();
 
             ReportData.Insights = await _context.Insights
-              .Where(p => EF.Functions.Like(p.InsightTitle, string.Format("%{0}%", txtSearch))
+              .Where(p => EF.Functions.Like(p.InsightTitle.ToLower(), string.Format("%{0}%", txtSearch))
               && p.IsValid == true
                 && p.IsActive == true)
 

@@ -66,6 +66,7 @@ namespace BusinessLayer.MRRReports
                     using (var Transaction = await _context.Database.BeginTransactionAsync())
                     {
                         cybeDorReports.CreatedBy = LoginUserId;
+                        cybeDorReports.ModifiedBy = LoginUserId;
                         cybeDorReports.CreatedDate = DateTime.UtcNow;
                         var Placeholder = JsonConvert.SerializeObject(await _context.Placeholders.Where(p => p.IsValid == true).ToListAsync());
                         cybeDorReports.Title = cybeDorReports.PlaceholderTitle.ReplacePlaceHoldersFields(Placeholder);
@@ -281,6 +282,7 @@ namespace BusinessLayer.MRRReports
                     {
                         row.Url = cybeDorReports.Url;
                         row.Type = (int)URLRedirectTypeEnum.MRRReports;
+                        row.ModifiedBy = LoginUserId;
                         _context.Update(row);
                     }
                     if (Convert.ToBoolean(_context.SaveChanges()))
