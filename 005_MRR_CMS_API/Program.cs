@@ -21,6 +21,7 @@ using BusinessLayer.ExcelLog;
 using BusinessLayer.UnsubscribeEmail;
 using BusinessLayer.BannerImages;
 using BusinessLayer.Careers;
+using BusinessLayer.MRRReports;
 using BusinessLayer.Placeholders;
 using BusinessLayer.PressRelease;
 using BusinessLayer.PurchaseReport;
@@ -87,6 +88,7 @@ builder.Services.AddScoped<ICaseStudy, CaseStudyService>();
 builder.Services.AddScoped<IEvents, EventsService>();
 builder.Services.AddScoped<ITestimonial, TestimonialService>();
 builder.Services.AddScoped<IInsights, InsightsService>();
+builder.Services.AddScoped<IMRRReports, MRRReportService>();
 
 var app = builder.Build();
 

@@ -22,6 +22,7 @@ namespace ModelLayer.DatabaseModels
         public DateTime CreatedDate { get; set; } = DateTime.UtcNow;
         public long ModifiedBy { get; set; }
         public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
+        public long LanguageId { get; set; }
         public bool IsValid { get; set; } = true;
     }
 }

@@ -19,5 +19,6 @@ namespace ModelLayer.DatabaseModels
         public long ModifiedBy { get; set; }
         public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
         public bool IsValid { get; set; } = true;
+        public string Url { get; set; }
     }
 }

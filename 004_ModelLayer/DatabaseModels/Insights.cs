@@ -21,6 +21,9 @@ namespace ModelLayer.DatabaseModels
         public DateTime CreatedDate { get; set; } = DateTime.UtcNow;
         public long ModifiedBy { get; set; }
         public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
+        public int Status { get; set; }
+        public long LanguageId { get; set; }
+        public DateTime PublishedDate { get; set; }
         public bool IsValid { get; set; } = true;
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ModelLayer.DatabaseModels
 {
@@ -8,6 +10,7 @@ namespace ModelLayer.DatabaseModels
         [Key]
         public long ClusterId { get; set; }
         public string ClusterName { get; set; }
+        public bool IsDefault { get; set; }
         public bool IsActive { get; set; }
         public long CreatedBy { get; set; }
         public DateTime CreatedDate { get; set; } = DateTime.UtcNow;

@@ -56,7 +56,7 @@ namespace MRR_CMS_API.Tests
             var cluster = Insert(new MRRCluster());
             var license = Insert(new License());
             Insert(new MRRClusterLicenseMapping { ClusterId = cluster.ClusterId, LicenseId = license.LicenseId });
-            Insert(new MRRReports { Title = "Solar Report", PRId = id, CategoryId = category, LanguageId = en, ClusterId = cluster.ClusterId, IsActive = true });
+            Insert(new MRRReports { Title = "Solar Report", PRId = id, CategoryId = category, LanguageId = en, ClusterId = cluster.ClusterId, IsActive = true, CreatedBy = user });
 
             var english = (await ReadByUrl("solar-grows", "EN")).DataOf();
             Assert.Equal("Solar grows", (string)english["Title"]);

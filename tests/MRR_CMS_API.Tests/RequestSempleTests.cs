@@ -27,7 +27,7 @@ namespace MRR_CMS_API.Tests
         public static MRRReports Report(string title, long clusterId = 77, int status = 1) => new MRRReports
         {
             Title = title, Url = title.ToLower().Replace(' ', '-'), ClusterId = clusterId, Status = status, IsActive = true,
-            Category = new Category { CategoryName = "Energy" }, Language = new Language()
+            Category = new Category { CategoryName = "Energy" }, Language = new Language(), Registration = new Registration { Name = "Admin" }
         };
 
         // The mails that match, polled from maildev's REST API (the services do not await sending).
