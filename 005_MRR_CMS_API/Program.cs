@@ -27,11 +27,12 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using UtilityLayer.EncryptDecrypt;
+using UtilityLayer.FileUpload;
 
 // The code writes DateTime.Now as well as DateTime.UtcNow into timestamp columns.
 AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
 
-var builder = WebApplication.CreateBuilder(args);
+var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, WebRootPath = "wwwroot" });
 
 builder.Services.AddControllers().AddNewtonsoftJson();
 TranslationService.ServiceUrl = builder.Configuration["Translation:Url"];
@@ -60,6 +61,8 @@ builder.Services.AddScoped<IUnsubscribe, UnsubscribeService>();
 builder.Services.AddScoped<IBannerImages, BannerImagesService>();
 builder.Services.AddScoped<ICareers, CareerService>();
 builder.Services.AddScoped<IPressRelease, PressReleaseServices>();
+builder.Services.AddScoped<IFileUpload, FileUploadService>();
+builder.Services.Configure<FileUploadOptions>(builder.Configuration.GetSection("FileUpload"));
 
 var app = builder.Build();
 
@@ -68,6 +71,7 @@ using (var scope = app.Services.CreateScope())
     scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database.EnsureCreated();
 }
 
+app.UseStaticFiles();
 app.MapControllers();
 app.Run();
 

@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.AddOnSubCategories;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class AddOnSubCategoriesController : ControllerBase
     {
         private readonly IAddOnSubCategories _addOnSubCategories;
-        public AddOnSubCategoriesController(IAddOnSubCategories addOnSubCategories) { _addOnSubCategories = addOnSubCategories; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public AddOnSubCategoriesController(IAddOnSubCategories addOnSubCategories, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _addOnSubCategories = addOnSubCategories; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("AddAddOnSubCategory")]
         public async Task<IActionResult> AddAddOnSubCategory(string Title, string Description, string Price, string FileUrl, long LoginUserID, long CategoryId)
@@ -36,6 +41,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _addOnSubCategories.GetAddOnSubCategoryData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrlWithAddOnSubCategory")]
+        public IActionResult MapFileUrlWithAddOnSubCategory([FromForm] IFormFile file, long Id)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "addonsubcategories");
+            _addOnSubCategories.MapFileUrlWithAddOnSubCategory(Id, url);
+            return Ok(url);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using BusinessLayer.BannerImages;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +11,8 @@ namespace MRR_CMS_API.Controllers
     public class BannerImagesController : ControllerBase
     {
         private readonly IBannerImages _bannerImages;
-        public BannerImagesController(IBannerImages bannerImages) { _bannerImages = bannerImages; }
+        private readonly IFileUpload _fileUpload;
+        public BannerImagesController(IBannerImages bannerImages, IFileUpload fileUpload) { _bannerImages = bannerImages; _fileUpload = fileUpload; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.BannerImages bannerImages, long LoginUserId)
@@ -36,6 +39,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _bannerImages.GetBannerImagesData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long BannerImageID)
+        {
+            var url = _fileUpload.UploadToLocalServer(file, "bannerimages");
+            _bannerImages.MapFileUrl(BannerImageID, url);
+            return Ok(url);
         }
     }
 }

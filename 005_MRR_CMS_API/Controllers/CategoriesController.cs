@@ -1,7 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using BusinessLayer.Categories;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -10,7 +15,9 @@ namespace MRR_CMS_API.Controllers
     public class CategoriesController : ControllerBase
     {
         private readonly ICategories _categories;
-        public CategoriesController(ICategories categories) { _categories = categories; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public CategoriesController(ICategories categories, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _categories = categories; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("AddCategory")]
         public IActionResult AddCategory([FromBody] Category category, long LoginUserID)
@@ -62,5 +69,13 @@ namespace MRR_CMS_API.Controllers
         [HttpGet("IndustriesList")]
         public async Task<IActionResult> IndustriesList()
             => Content(await _categories.IndustriesList(), "application/json");
+
+        [HttpPost("MapCategoryFileUrl")]
+        public IActionResult MapCategoryFileUrl([FromForm] IFormFile file, long CategoryId, string fieldName)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "categories");
+            _categories.MapCategoryFileUrl(CategoryId, new List<Tuple<string, string>> { Tuple.Create(fieldName, url) });
+            return Ok(url);
+        }
     }
 }

@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.Clients;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class ClientsController : ControllerBase
     {
         private readonly IClients _clients;
-        public ClientsController(IClients clients) { _clients = clients; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public ClientsController(IClients clients, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _clients = clients; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("AddClient")]
         public async Task<IActionResult> AddClient([FromBody] ModelLayer.DatabaseModels.Clients clients, long LoginUserId)
@@ -40,6 +45,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _clients.GetClientsData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long ClientID)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "clients");
+            _clients.MapFileUrl(ClientID, url);
+            return Ok(url);
         }
     }
 }

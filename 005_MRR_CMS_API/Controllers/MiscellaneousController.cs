@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using BusinessLayer.Miscellaneous;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +11,8 @@ namespace MRR_CMS_API.Controllers
     public class MiscellaneousController : ControllerBase
     {
         private readonly IMiscellaneous _miscellaneous;
-        public MiscellaneousController(IMiscellaneous miscellaneous) { _miscellaneous = miscellaneous; }
+        private readonly IFileUpload _fileUpload;
+        public MiscellaneousController(IMiscellaneous miscellaneous, IFileUpload fileUpload) { _miscellaneous = miscellaneous; _fileUpload = fileUpload; }
 
         [HttpPost("UpdateMisc")]
         public async Task<IActionResult> UpdateMisc([FromBody] ModelLayer.DatabaseModels.Miscellaneous miscellaneous, long LoginUserId)
@@ -41,5 +44,21 @@ namespace MRR_CMS_API.Controllers
         [HttpGet("MiscellaneousData")]
         public async Task<IActionResult> MiscellaneousData()
             => Content(await _miscellaneous.MiscellaneousData(), "application/json");
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long MiscId)
+        {
+            var url = _fileUpload.UploadToLocalServer(file, "miscellaneous", image: false);
+            _miscellaneous.MapFileUrl(MiscId, url);
+            return Ok(url);
+        }
+
+        [HttpPost("MapImageFileUrl")]
+        public IActionResult MapImageFileUrl([FromForm] IFormFile file, long ImageID)
+        {
+            var url = _fileUpload.UploadToLocalServer(file, "miscellaneous");
+            _miscellaneous.MapImageFileUrl(ImageID, url);
+            return Ok(url);
+        }
     }
 }

@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.PressRelease;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class PressReleaseController : ControllerBase
     {
         private readonly IPressRelease _pressRelease;
-        public PressReleaseController(IPressRelease pressRelease) { _pressRelease = pressRelease; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public PressReleaseController(IPressRelease pressRelease, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _pressRelease = pressRelease; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.PressRelease pressRelease, string CategoryIdMapping, long LoginUserId)
@@ -74,6 +79,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _pressRelease.GetPressReleaseDataForFrontend(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrlWithPressRelease")]
+        public IActionResult MapFileUrlWithPressRelease([FromForm] IFormFile file, long Id)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "pressrelease");
+            _pressRelease.MapFileUrlWithPressRelease(Id, url);
+            return Ok(url);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.Services;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class ServicesController : ControllerBase
     {
         private readonly IServices _services;
-        public ServicesController(IServices services) { _services = services; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public ServicesController(IServices services, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _services = services; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("AddService")]
         public async Task<IActionResult> AddService([FromBody] ModelLayer.DatabaseModels.Services services, long LoginUserID)
@@ -40,6 +45,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _services.GetServicesData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long ServiceId)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "services");
+            _services.MapFileUrl(ServiceId, url);
+            return Ok(url);
         }
     }
 }

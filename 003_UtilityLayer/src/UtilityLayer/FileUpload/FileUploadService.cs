@@ -61,7 +61,8 @@ namespace UtilityLayer.FileUpload
                 BucketName = _options.BucketName,
                 Key = bucketSubName + "/" + FileName,
                 InputStream = stream,
-                ContentType = contentType
+                ContentType = contentType,
+                UseChunkEncoding = false
             }).GetAwaiter().GetResult();
         }
 
