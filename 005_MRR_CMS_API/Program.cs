@@ -41,11 +41,12 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using UtilityLayer.EncryptDecrypt;
 using UtilityLayer.Email;
+using UtilityLayer.FileUpload;
 
 // The code writes DateTime.Now as well as DateTime.UtcNow into timestamp columns.
 AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
 
-var builder = WebApplication.CreateBuilder(args);
+var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, WebRootPath = "wwwroot" });
 
 builder.Services.AddControllers().AddNewtonsoftJson();
 TranslationService.ServiceUrl = builder.Configuration["Translation:Url"];
@@ -89,6 +90,8 @@ builder.Services.AddScoped<IEvents, EventsService>();
 builder.Services.AddScoped<ITestimonial, TestimonialService>();
 builder.Services.AddScoped<IInsights, InsightsService>();
 builder.Services.AddScoped<IMRRReports, MRRReportService>();
+builder.Services.AddScoped<IFileUpload, FileUploadService>();
+builder.Services.Configure<FileUploadOptions>(builder.Configuration.GetSection("FileUpload"));
 
 var app = builder.Build();
 
@@ -97,6 +100,7 @@ using (var scope = app.Services.CreateScope())
     scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database.EnsureCreated();
 }
 
+app.UseStaticFiles();
 app.MapControllers();
 app.Run();
 

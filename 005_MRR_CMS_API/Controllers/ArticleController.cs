@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.Article;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class ArticleController : ControllerBase
     {
         private readonly IArticle _article;
-        public ArticleController(IArticle article) { _article = article; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public ArticleController(IArticle article, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _article = article; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.Article article, long LoginUserId)
@@ -36,6 +41,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _article.GetCaseData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long ArticleID)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "article");
+            _article.MapFileUrl(ArticleID, url);
+            return Ok(url);
         }
     }
 }

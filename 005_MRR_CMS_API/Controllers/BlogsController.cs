@@ -1,6 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using BusinessLayer.Blogs;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +14,9 @@ namespace MRR_CMS_API.Controllers
     public class BlogsController : ControllerBase
     {
         private readonly IBlogs _blogs;
-        public BlogsController(IBlogs blogs) { _blogs = blogs; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public BlogsController(IBlogs blogs, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _blogs = blogs; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.Blogs blogs, long LoginUserId)
@@ -55,6 +62,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _blogs.GetBlogDataForFrontend(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long BlogId, string fieldName)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "blogs");
+            _blogs.MapFileUrl(BlogId, new List<Tuple<string, string>> { Tuple.Create(fieldName, url) });
+            return Ok(url);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.CaseStudy;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class CaseStudyController : ControllerBase
     {
         private readonly ICaseStudy _caseStudy;
-        public CaseStudyController(ICaseStudy caseStudy) { _caseStudy = caseStudy; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public CaseStudyController(ICaseStudy caseStudy, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _caseStudy = caseStudy; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.CaseStudy caseStudy, long LoginUserId)
@@ -47,6 +52,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _caseStudy.GetCaseStudyData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long CaseStudyID, string fieldName)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "casestudy");
+            _caseStudy.MapFileUrl(CaseStudyID, url, fieldName);
+            return Ok(url);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.Events;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class EventsController : ControllerBase
     {
         private readonly IEvents _events;
-        public EventsController(IEvents events) { _events = events; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public EventsController(IEvents events, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _events = events; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.Events events, long LoginUserId)
@@ -36,6 +41,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _events.GetEventsData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long EventsId)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "events");
+            _events.MapFileUrl(EventsId, url);
+            return Ok(url);
         }
     }
 }

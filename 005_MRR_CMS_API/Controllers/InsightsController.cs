@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using BusinessLayer.Insights;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -10,7 +14,9 @@ namespace MRR_CMS_API.Controllers
     public class InsightsController : ControllerBase
     {
         private readonly IInsights _insights;
-        public InsightsController(IInsights insights) { _insights = insights; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public InsightsController(IInsights insights, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _insights = insights; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.Insights Insight, long LoginUserId)
@@ -61,5 +67,13 @@ namespace MRR_CMS_API.Controllers
         [HttpGet("List")]
         public async Task<IActionResult> List()
             => Content(await _insights.List(), "application/json");
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long InsightId, string fieldName)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "insights");
+            _insights.MapFileUrl(InsightId, new List<Tuple<string, string>> { Tuple.Create(fieldName, url) });
+            return Ok(url);
+        }
     }
 }

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using BusinessLayer.MRRReports;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -11,7 +14,9 @@ namespace MRR_CMS_API.Controllers
     public class MRRReportsController : ControllerBase
     {
         private readonly IMRRReports _reports;
-        public MRRReportsController(IMRRReports reports) { _reports = reports; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public MRRReportsController(IMRRReports reports, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _reports = reports; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.MRRReports mRRReports, string CategoryIdMapping, long LoginUserId)
@@ -206,5 +211,13 @@ namespace MRR_CMS_API.Controllers
         [HttpGet("GetResearchDataTypeForDropDown")]
         public async Task<IActionResult> GetResearchDataTypeForDropDown()
             => Content(await _reports.GetResearchDataTypeForDropDown(), "application/json");
+
+        [HttpPost("MapFileUrlWithPressRelease")]
+        public IActionResult MapFileUrlWithPressRelease([FromForm] IFormFile file, long Id)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "mrrreports");
+            _reports.MapFileUrlWithPressRelease(Id, url);
+            return Ok(url);
+        }
     }
 }

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using BusinessLayer.News;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -10,7 +14,9 @@ namespace MRR_CMS_API.Controllers
     public class NewsController : ControllerBase
     {
         private readonly INews _news;
-        public NewsController(INews news) { _news = news; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public NewsController(INews news, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _news = news; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.News News, long LoginUserId)
@@ -62,5 +68,13 @@ namespace MRR_CMS_API.Controllers
         [HttpGet("List")]
         public async Task<IActionResult> List()
             => Content(await _news.List(), "application/json");
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long NewsId, string fieldName)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "news");
+            _news.MapFileUrl(NewsId, new List<Tuple<string, string>> { Tuple.Create(fieldName, url) });
+            return Ok(url);
+        }
     }
 }

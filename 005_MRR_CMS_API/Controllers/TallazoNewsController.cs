@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.TallazoNews;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class TallazoNewsController : ControllerBase
     {
         private readonly ITallazoNews _tallazoNews;
-        public TallazoNewsController(ITallazoNews tallazoNews) { _tallazoNews = tallazoNews; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public TallazoNewsController(ITallazoNews tallazoNews, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _tallazoNews = tallazoNews; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("Add")]
         public async Task<IActionResult> Add([FromBody] ModelLayer.DatabaseModels.TallazoNews tallazoNews, long LoginUserId)
@@ -43,6 +48,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _tallazoNews.GetTallazoNewsData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long TallazoNewsId)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "tallazonews");
+            _tallazoNews.MapFileUrl(TallazoNewsId, url);
+            return Ok(url);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
 using BusinessLayer.Testimonial;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
 {
@@ -9,7 +12,9 @@ namespace MRR_CMS_API.Controllers
     public class TestimonialController : ControllerBase
     {
         private readonly ITestimonial _testimonial;
-        public TestimonialController(ITestimonial testimonial) { _testimonial = testimonial; }
+        private readonly IFileUpload _fileUpload;
+        private readonly IOptions<FileUploadOptions> _fileUploadOptions;
+        public TestimonialController(ITestimonial testimonial, IFileUpload fileUpload, IOptions<FileUploadOptions> fileUploadOptions) { _testimonial = testimonial; _fileUpload = fileUpload; _fileUploadOptions = fileUploadOptions; }
 
         [HttpPost("AddTestimonial")]
         public async Task<IActionResult> AddTestimonial([FromBody] ModelLayer.DatabaseModels.Testimonial testimonial, long LoginUserId)
@@ -48,6 +53,14 @@ namespace MRR_CMS_API.Controllers
         {
             var result = await _testimonial.GetTestimonialData(SearchText, PageNumber, PageSize, OrderBy, OrderDir);
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpPost("MapFileUrl")]
+        public IActionResult MapFileUrl([FromForm] IFormFile file, long TestimonialId)
+        {
+            var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "testimonial");
+            _testimonial.MapFileUrl(TestimonialId, url);
+            return Ok(url);
         }
     }
 }
