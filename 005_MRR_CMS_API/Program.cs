@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using BusinessLayer;
 using BusinessLayer.AddOnCategories;
 using BusinessLayer.AddOnSubCategories;
@@ -92,12 +93,15 @@ builder.Services.AddScoped<IInsights, InsightsService>();
 builder.Services.AddScoped<IMRRReports, MRRReportService>();
 builder.Services.AddScoped<IFileUpload, FileUploadService>();
 builder.Services.Configure<FileUploadOptions>(builder.Configuration.GetSection("FileUpload"));
+builder.Services.AddScoped<UnitOfWork>();
 
 var app = builder.Build();
 
 using (var scope = app.Services.CreateScope())
 {
     scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database.EnsureCreated();
+    using var sql = new StreamReader(typeof(DatabaseContext).Assembly.GetManifestResourceStream("DataLayer.Sql.MRR_RuleGetMRRReportsList.sql"));
+    scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database.ExecuteSqlRaw(sql.ReadToEnd());
 }
 
 app.UseStaticFiles();

@@ -67,5 +67,11 @@ namespace ModelLayer.DatabaseModels
         public long ModifiedBy { get; set; }
         public DateTime ModifiedDate { get; set; } = DateTime.UtcNow;
         public bool IsValid { get; set; } = true;
+        public string ModifiedByUserName { get; set; }
+        public string ItemName { get; set; }
+        public string ItemCode { get; set; }
+        public string ItemClass { get; set; }
+        public string AssetSerial { get; set; }
+        public string Vendor { get; set; }
     }
 }

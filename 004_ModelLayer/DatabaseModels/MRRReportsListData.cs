@@ -24,6 +24,39 @@ namespace ModelLayer.DatabaseModels
         public decimal? ClusterPrice { get; set; }
         public string RegistrationName { get; set; }
         public List<ResearchDataType> ResearchDataTypes { get; set; }
+        public long Id { get; set; }
+        public string AssetSerial { get; set; }
+        public string AssetWebPage { get; set; }
+        public string AssetVendorPartNumber { get; set; }
+        public string AssetXPartNumber { get; set; }
+        public string CreatedByUserName { get; set; }
+        public string CreatedByRoleName { get; set; }
+        public string AssetMSGCode { get; set; }
+        public string ItemCode { get; set; }
+        public long? ItemId { get; set; }
+        public string ItemName { get; set; }
+        public decimal? Quantity { get; set; }
+        public string Reason { get; set; }
+        public long? AssetClassCodeId { get; set; }
+        public string AssetClassCode { get; set; }
+        public long? AssetClassId { get; set; }
+        public long? AssetHierarchyId { get; set; }
+        public long? ItemAssetId { get; set; }
+        public string AssetNumber { get; set; }
+        public long? AssetId { get; set; }
+        public long? PictureId { get; set; }
+        public long? CategoryId { get; set; }
+        public long? SubCategoryId { get; set; }
+        public long? VendorId { get; set; }
+        public long? CreatedById { get; set; }
+        public long? ModifiedById { get; set; }
+        public bool IsDeleted { get; set; }
+        public string ItemClass { get; set; }
+        public string ItemGroup { get; set; }
+        public long? LocationId { get; set; }
+        public string PrimaryCode { get; set; }
+        public string Vendor { get; set; }
+        public string RuleInfo { get; set; }
     }
 
     public class PressReleaseListData

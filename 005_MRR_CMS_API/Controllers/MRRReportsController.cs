@@ -208,6 +208,20 @@ namespace MRR_CMS_API.Controllers
             return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
         }
 
+        [HttpGet("GetMRRReportsListCount")]
+        public async Task<IActionResult> GetMRRReportsListCount(int Status, string searchText, string ReportType)
+        {
+            var result = await _reports.GetMRRReportsListCount(Status, searchText, ReportType);
+            return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
+        [HttpGet("GetMRRReportsList")]
+        public async Task<IActionResult> GetMRRReportsList(int Status, string ReportType, string SearchText, string OrderBy, string OrderDir, int PageNumber, int PageSize)
+        {
+            var result = await _reports.GetMRRReportsList(Status, ReportType, SearchText, OrderBy, OrderDir, PageNumber, PageSize);
+            return Ok(new { Data = result.Item1, TotalCount = result.Item2 });
+        }
+
         [HttpGet("GetResearchDataTypeForDropDown")]
         public async Task<IActionResult> GetResearchDataTypeForDropDown()
             => Content(await _reports.GetResearchDataTypeForDropDown(), "application/json");

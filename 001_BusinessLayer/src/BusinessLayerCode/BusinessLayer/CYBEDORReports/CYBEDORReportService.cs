@@ -16,9 +16,11 @@ namespace BusinessLayer.MRRReports
     {
         private readonly DatabaseContext _context;
         private readonly ModelLayer.ResponseModel.ResponseModel ResponseMessage = new ModelLayer.ResponseModel.ResponseModel();
-        public MRRReportService(DatabaseContext DatabaseContext)
+        private readonly UnitOfWork unitOfWork;
+        public MRRReportService(DatabaseContext DatabaseContext, UnitOfWork UnitOfWork)
         {
             _context = DatabaseContext;
+            unitOfWork = UnitOfWork;
         }
 
         public async Task<string> Add(ModelLayer.DatabaseModels.MRRReports cybeDorReports, string CategoryIdMapping, long LoginUserId)

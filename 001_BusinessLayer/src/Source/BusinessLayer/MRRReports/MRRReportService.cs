@@ -2,14 +2,11 @@ using BusinessLayer.Common;
 using DataLayer;
 using Microsoft.EntityFrameworkCore;
 using ModelLayer.DatabaseModels;
-using ModelLayer.EnumSettings;
-using ModelLayer.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using UtilityLayer;
 
 namespace BusinessLayer.MRRReports
 {

@@ -1,0 +1,13 @@
+namespace BusinessLayer.Common
+{
+    // Names of the stored procedures (PostgreSQL functions, 002_DataLayer/Sql/) the services call.
+    public static class StoreProcedures
+    {
+        public const string MRR_RuleGetMRRReportsList = "MRR_RuleGetMRRReportsList";
+    }
+
+    public static class Alerts
+    {
+        public const string NoDataFound = "No data found.";
+    }
+}
