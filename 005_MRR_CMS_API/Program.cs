@@ -99,9 +99,10 @@ var app = builder.Build();
 
 using (var scope = app.Services.CreateScope())
 {
-    scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database.EnsureCreated();
+    var database = scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database;
+    database.EnsureCreated();
     using var sql = new StreamReader(typeof(DatabaseContext).Assembly.GetManifestResourceStream("DataLayer.Sql.MRR_RuleGetMRRReportsList.sql"));
-    scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database.ExecuteSqlRaw(sql.ReadToEnd());
+    database.ExecuteSqlRaw(sql.ReadToEnd());
 }
 
 app.UseStaticFiles();

@@ -25,13 +25,16 @@ namespace MRR_CMS_API.Tests
 
         // The change log refers to the user who made a change, so edits need a user row.
         public long AddUser(string email = "admin@example.com")
+            => Seed(new Registration { Name = "Admin", Email = email, Password = "unused", UserType = 1 }).RegistrationID;
+
+        // Puts a row (with the rows it refers to) straight into the database, for what a test needs but does not test.
+        public T Seed<T>(T row) where T : class
         {
             using var scope = Services.CreateScope();
             var context = scope.ServiceProvider.GetRequiredService<DatabaseContext>();
-            var user = new Registration { Name = "Admin", Email = email, Password = "unused", UserType = 1 };
-            context.Registrations.Add(user);
+            context.Add(row);
             context.SaveChanges();
-            return user.RegistrationID;
+            return row;
         }
 
         // Calls an action that answers with a ResponseModel.

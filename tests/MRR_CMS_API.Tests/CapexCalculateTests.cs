@@ -25,9 +25,9 @@ namespace MRR_CMS_API.Tests
         [Fact]
         public async Task OnlyPublishedCapexClusterReportsAreFound()
         {
-            var capex = api.Seed(Website.Report("Ammonia Plant Cost Report"));
-            api.Seed(Website.Report("Ammonia Market Report", clusterId: 5));
-            api.Seed(Website.Report("Ammonia Draft Cost Report", status: 0));
+            var capex = api.SeedReport("Ammonia Plant Cost Report");
+            api.SeedReport("Ammonia Market Report", clusterId: 5);
+            api.SeedReport("Ammonia Draft Cost Report", status: 0);
 
             var found = (await api.Get("/api/CapexCalculate/GetCapexSearchedReports?searchText=Ammonia")).DataOf();
             Assert.Equal(new[] { capex.ReportId }, found.Select(r => (long)r["Value"]));

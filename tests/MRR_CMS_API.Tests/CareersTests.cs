@@ -1,7 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using DataLayer;
-using Microsoft.Extensions.DependencyInjection;
 using ModelLayer.DatabaseModels;
 
 namespace MRR_CMS_API.Tests
@@ -42,12 +40,8 @@ namespace MRR_CMS_API.Tests
         public async Task CountryListShowsValidCountries()
         {
             Assert.Equal("No Country found.", (string)(await api.Get("/api/Careers/GetCountryDataList"))["ErrorMessage"]);
-            using (var scope = api.Services.CreateScope())
-            {
-                var context = scope.ServiceProvider.GetRequiredService<DatabaseContext>();
-                context.CountryLists.AddRange(new CountryList { CountryName = "India" }, new CountryList { CountryName = "Atlantis", IsValid = false });
-                context.SaveChanges();
-            }
+            api.Seed(new CountryList { CountryName = "India" });
+            api.Seed(new CountryList { CountryName = "Atlantis", IsValid = false });
             Assert.Equal("India", (string)(await api.Get("/api/Careers/GetCountryDataList")).DataOf().Single()["CountryName"]);
         }
     }

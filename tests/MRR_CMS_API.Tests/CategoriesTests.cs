@@ -1,7 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using DataLayer;
-using Microsoft.Extensions.DependencyInjection;
 using ModelLayer.DatabaseModels;
 
 namespace MRR_CMS_API.Tests
@@ -29,12 +27,7 @@ namespace MRR_CMS_API.Tests
             Assert.Contains(industries, c => (long)c["CategoryId"] == parent);
             Assert.DoesNotContain(industries, c => (long)c["CategoryId"] == child);
 
-            using (var scope = api.Services.CreateScope())
-            {
-                var context = scope.ServiceProvider.GetRequiredService<DatabaseContext>();
-                context.Insights.Add(new Insights { CategoryID = child, IsActive = true });
-                context.SaveChanges();
-            }
+            api.Seed(new Insights { CategoryID = child, IsActive = true });
             Assert.Equal("Solar", (string)(await api.Get("/api/Categories/GetCategoryListData")).DataOf().Single()["Text"]);
 
             await api.Post($"/api/Categories/UpdateCategory?LoginUserID={user}", new { CategoryId = child, CategoryName = "Solar PV", ParentCategory = parent, IsActive = true });

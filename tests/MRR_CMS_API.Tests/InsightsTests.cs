@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using DataLayer;
-using Microsoft.Extensions.DependencyInjection;
 using ModelLayer.DatabaseModels;
 
 namespace MRR_CMS_API.Tests
@@ -18,24 +16,14 @@ namespace MRR_CMS_API.Tests
             user = api.AddUser();
         }
 
-        // Categories and clients have no API of this issue: rows go straight in.
-        private T AddRow<T>(T row) where T : class
-        {
-            using var scope = api.Services.CreateScope();
-            var context = scope.ServiceProvider.GetRequiredService<DatabaseContext>();
-            context.Add(row);
-            context.SaveChanges();
-            return row;
-        }
-
         private async Task<Newtonsoft.Json.Linq.JToken> AddInsight(string title, long category, bool active = true)
             => (await api.Post($"/api/Insights/Add?LoginUserId={user}", new { InsightTitle = title, InsightUrl = title.ToLower().Replace(' ', '-'), CategoryID = category, IsActive = active })).DataOf();
 
         [Fact]
         public async Task InsightFoundByUrlByCategoryAndItsPastItems()
         {
-            var solar = AddRow(new Category()).CategoryId;
-            var health = AddRow(new Category()).CategoryId;
+            var solar = api.Seed(new Category()).CategoryId;
+            var health = api.Seed(new Category()).CategoryId;
             foreach (var title in new[] { "Solar one", "Solar two", "Solar three", "Solar four" })
                 await AddInsight(title, solar);
             await AddInsight("Solar draft", solar, active: false);
@@ -60,7 +48,7 @@ namespace MRR_CMS_API.Tests
         [Fact]
         public async Task InsightRulesUpdateAndSoftDelete()
         {
-            var category = AddRow(new Category()).CategoryId;
+            var category = api.Seed(new Category()).CategoryId;
             var insight = await AddInsight("Wind demand", category);
             await AddInsight("Wind supply", category);
             Assert.Equal("wind-demand already exists.", (string)(await api.Post($"/api/Insights/Add?LoginUserId={user}", new { InsightTitle = "Other", InsightUrl = "wind-demand", CategoryID = category }))["ErrorMessage"]);
@@ -83,11 +71,11 @@ namespace MRR_CMS_API.Tests
         [Fact]
         public async Task TestimonialsAndHomePageBundle()
         {
-            var category = AddRow(new Category()).CategoryId;
-            var client = AddRow(new Clients()).ClientID;
-            AddRow(new Clients { IsValid = false });
-            var mapped = AddRow(new Clients()).ClientID;
-            AddRow(new CategoryClientMappings { CategoryId = category, ClientId = mapped });
+            var category = api.Seed(new Category()).CategoryId;
+            var client = api.Seed(new Clients()).ClientID;
+            api.Seed(new Clients { IsValid = false });
+            var mapped = api.Seed(new Clients()).ClientID;
+            api.Seed(new CategoryClientMappings { CategoryId = category, ClientId = mapped });
             Assert.Equal(new[] { mapped, client }, (await api.Get("/api/Insights/GetOurClientList")).DataOf().Select(c => (long)c["ClientID"]).OrderByDescending(c => c));
             await AddInsight("Home insight", category);
 

@@ -20,24 +20,14 @@ namespace MRR_CMS_API.Tests
             fr = Language("fr");
         }
 
-        // Rows of tables whose services are not joined here (languages, categories, reports).
-        private T Insert<T>(T row) where T : class
-        {
-            using var scope = api.Services.CreateScope();
-            var context = scope.ServiceProvider.GetRequiredService<DatabaseContext>();
-            context.Add(row);
-            context.SaveChanges();
-            return row;
-        }
-
         private long Language(string code)
         {
             using var scope = api.Services.CreateScope();
             var id = scope.ServiceProvider.GetRequiredService<DatabaseContext>().Languages.Where(l => l.LanguageCode == code).Select(l => l.LanguageID).FirstOrDefault();
-            return id != 0 ? id : Insert(new Language { LanguageCode = code }).LanguageID;
+            return id != 0 ? id : api.Seed(new Language { LanguageCode = code }).LanguageID;
         }
 
-        private long NewCategory() => Insert(new Category()).CategoryId;
+        private long NewCategory() => api.Seed(new Category()).CategoryId;
 
         private Task<JObject> Add(string title, string url, long category, long language = 0, int status = 1)
             => api.Post($"/api/PressRelease/Add?CategoryIdMapping={category}&LoginUserId={user}", new
@@ -53,10 +43,10 @@ namespace MRR_CMS_API.Tests
         {
             var category = NewCategory();
             var id = (long)(await Add("Solar grows", "solar-grows", category)).DataOf()["PRId"];
-            var cluster = Insert(new MRRCluster());
-            var license = Insert(new License());
-            Insert(new MRRClusterLicenseMapping { ClusterId = cluster.ClusterId, LicenseId = license.LicenseId });
-            Insert(new MRRReports { Title = "Solar Report", PRId = id, CategoryId = category, LanguageId = en, ClusterId = cluster.ClusterId, IsActive = true, CreatedBy = user });
+            var cluster = api.Seed(new MRRCluster());
+            var license = api.Seed(new License());
+            api.Seed(new MRRClusterLicenseMapping { ClusterId = cluster.ClusterId, LicenseId = license.LicenseId });
+            api.Seed(new MRRReports { Title = "Solar Report", PRId = id, CategoryId = category, LanguageId = en, ClusterId = cluster.ClusterId, IsActive = true, CreatedBy = user });
 
             var english = (await ReadByUrl("solar-grows", "EN")).DataOf();
             Assert.Equal("Solar grows", (string)english["Title"]);

@@ -13,7 +13,7 @@ namespace MRR_CMS_API.Tests
         public PurchaseTests(ApiFactory api)
         {
             this.api = api;
-            report = api.Seed(Website.Report("Solar Panel Plant Report " + Guid.NewGuid().ToString("N")));
+            report = api.SeedReport("Solar Panel Plant Report " + Guid.NewGuid().ToString("N"));
             license = api.Seed(new MRRClusterLicenseMapping { ClusterId = report.ClusterId, ClusterPrice = 4500, License = new License() });
         }
 

@@ -13,22 +13,20 @@ namespace MRR_CMS_API.Tests
     // Rows the website forms refer to (reports, licenses, insights), and the mails the SMTP sink received.
     public static class Website
     {
-        public static T Seed<T>(this ApiFactory api, T entity) where T : class
+        // A report in the cluster, which is made first if the database does not hold it yet.
+        public static MRRReports SeedReport(this ApiFactory api, string title, long clusterId = 77, int status = 1)
         {
-            using var scope = api.Services.CreateScope();
-            var context = scope.ServiceProvider.GetRequiredService<DatabaseContext>();
-            if (entity is MRRReports report && context.MRRCluster.Find(report.ClusterId) == null)
-                context.MRRCluster.Add(new MRRCluster { ClusterId = report.ClusterId, ClusterName = "Cluster " + report.ClusterId });
-            context.Add(entity);
-            context.SaveChanges();
-            return entity;
+            using (var scope = api.Services.CreateScope())
+            {
+                if (scope.ServiceProvider.GetRequiredService<DatabaseContext>().MRRCluster.Find(clusterId) == null)
+                    api.Seed(new MRRCluster { ClusterId = clusterId, ClusterName = "Cluster " + clusterId });
+            }
+            return api.Seed(new MRRReports
+            {
+                Title = title, Url = title.ToLower().Replace(' ', '-'), ClusterId = clusterId, Status = status, IsActive = true,
+                Category = new Category { CategoryName = "Energy" }, Language = new Language(), Registration = new Registration { Name = "Admin" }
+            });
         }
-
-        public static MRRReports Report(string title, long clusterId = 77, int status = 1) => new MRRReports
-        {
-            Title = title, Url = title.ToLower().Replace(' ', '-'), ClusterId = clusterId, Status = status, IsActive = true,
-            Category = new Category { CategoryName = "Energy" }, Language = new Language(), Registration = new Registration { Name = "Admin" }
-        };
 
         // The mails that match, polled from maildev's REST API (the services do not await sending).
         public static async Task<List<JToken>> Mails(Func<JToken, bool> match, int expected = 1)
@@ -59,7 +57,7 @@ namespace MRR_CMS_API.Tests
         [Fact]
         public async Task SampleRequestIsSavedAndMailedToVisitorAndAdmin()
         {
-            var report = api.Seed(Website.Report("Wind Turbine Cost Report " + Guid.NewGuid().ToString("N")));
+            var report = api.SeedReport("Wind Turbine Cost Report " + Guid.NewGuid().ToString("N"));
             var email = Website.Unique("ada");
             var answer = await Ask(email, report.ReportId, 1);
             Assert.True((bool)answer["IsSuccess"]);
@@ -77,7 +75,7 @@ namespace MRR_CMS_API.Tests
         [Fact]
         public async Task InsightEnquiriesAreListedApartAndDeletedSoftly()
         {
-            var report = api.Seed(Website.Report("Hydrogen Plant Report"));
+            var report = api.SeedReport("Hydrogen Plant Report");
             var insight = api.Seed(new Insights { InsightTitle = "Battery storage outlook", Category = new Category { CategoryName = "Energy" } });
             var email = Website.Unique("alan");
             var reportRequest = (long)(await Ask(email, report.ReportId, 2)).DataOf()["RequestId"];
