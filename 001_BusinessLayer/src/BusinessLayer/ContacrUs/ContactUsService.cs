@@ -193,24 +193,11 @@ namespace BusinessLayer.ContacrUs
         #endregion Website forms
 
         #region Admin lists
-        public async Task<Tuple<string, int>> GetContactUsData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir = "desc")
+        public Task<Tuple<string, int>> GetContactUsData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir = "desc")
         {
-            try
-            {
-                if (string.IsNullOrWhiteSpace(OrderBy))
-                {
-                    OrderBy = "CreatedDate";
-                }
-                SearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText == "null" ? string.Empty : SearchText.ToLower();
-                var query = _context.ContactUs.Where(p => p.IsValid == true && ((p.FirstName + " " + p.LastName).ToLower().Contains(SearchText)
-                || p.CompanyEmailAddress.ToLower().Contains(SearchText) || p.CompanyName.ToLower().Contains(SearchText)));
-                int TotalCount = await query.CountAsync();
-                return new Tuple<string, int>((await query.OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(), TotalCount);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            SearchText = SearchFor(SearchText);
+            return Page(_context.ContactUs.Where(p => p.IsValid == true && ((p.FirstName + " " + p.LastName).ToLower().Contains(SearchText)
+                || p.CompanyEmailAddress.ToLower().Contains(SearchText) || p.CompanyName.ToLower().Contains(SearchText))), PageNumber, PageSize, OrderBy, OrderDir);
         }
 
         public Task<Tuple<string, int>> GetRequestData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir = "desc")
@@ -220,65 +207,38 @@ namespace BusinessLayer.ContacrUs
             => GetRequestSampleData(true, SearchText, PageNumber, PageSize, OrderBy, OrderDir);
 
         // Requests about reports, or (request type 7) about insights.
-        private async Task<Tuple<string, int>> GetRequestSampleData(bool Insight, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir)
+        private Task<Tuple<string, int>> GetRequestSampleData(bool Insight, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir)
         {
-            try
-            {
-                if (string.IsNullOrWhiteSpace(OrderBy))
-                {
-                    OrderBy = "CreatedDate";
-                }
-                SearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText == "null" ? string.Empty : SearchText.ToLower();
-                var query = _context.RequestSample.Where(p => p.IsValid == true && (p.TypeId == 7) == Insight
-                && (p.Name.ToLower().Contains(SearchText) || p.Email.ToLower().Contains(SearchText) || p.CompanyName.ToLower().Contains(SearchText)));
-                int TotalCount = await query.CountAsync();
-                return new Tuple<string, int>((await query.OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(), TotalCount);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            SearchText = SearchFor(SearchText);
+            return Page(_context.RequestSample.Where(p => p.IsValid == true && (p.TypeId == 7) == Insight
+                && (p.Name.ToLower().Contains(SearchText) || p.Email.ToLower().Contains(SearchText) || p.CompanyName.ToLower().Contains(SearchText))), PageNumber, PageSize, OrderBy, OrderDir);
         }
 
-        public async Task<Tuple<string, int>> GetPublisherData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir = "desc")
+        public Task<Tuple<string, int>> GetPublisherData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir = "desc")
         {
-            try
-            {
-                if (string.IsNullOrWhiteSpace(OrderBy))
-                {
-                    OrderBy = "CreatedDate";
-                }
-                SearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText == "null" ? string.Empty : SearchText.ToLower();
-                var query = _context.BecomePublisher.Where(p => p.IsValid == true && (p.Name.ToLower().Contains(SearchText)
-                || p.CompanyEmailAddress.ToLower().Contains(SearchText) || p.CompanyName.ToLower().Contains(SearchText)));
-                int TotalCount = await query.CountAsync();
-                return new Tuple<string, int>((await query.OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(), TotalCount);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            SearchText = SearchFor(SearchText);
+            return Page(_context.BecomePublisher.Where(p => p.IsValid == true && (p.Name.ToLower().Contains(SearchText)
+                || p.CompanyEmailAddress.ToLower().Contains(SearchText) || p.CompanyName.ToLower().Contains(SearchText))), PageNumber, PageSize, OrderBy, OrderDir);
         }
 
         // Orders (MRRBillingInformations), paid or not yet paid, with their report.
-        public async Task<Tuple<string, int>> GetOrderData(bool IsPaid, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir = "desc")
+        public Task<Tuple<string, int>> GetOrderData(bool IsPaid, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir = "desc")
         {
-            try
-            {
-                if (string.IsNullOrWhiteSpace(OrderBy))
-                {
-                    OrderBy = "CreatedDate";
-                }
-                SearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText == "null" ? string.Empty : SearchText.ToLower();
-                var query = _context.MRRBillingInformations.Include(p => p.MRRReports).Where(p => p.IsValid == true && p.IsPaid == IsPaid
-                && ((p.FirstName + " " + p.LastName).ToLower().Contains(SearchText) || p.Email.ToLower().Contains(SearchText) || p.Company.ToLower().Contains(SearchText)));
-                int TotalCount = await query.CountAsync();
-                return new Tuple<string, int>((await query.OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(), TotalCount);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            SearchText = SearchFor(SearchText);
+            return Page(_context.MRRBillingInformations.Include(p => p.MRRReports).Where(p => p.IsValid == true && p.IsPaid == IsPaid
+                && ((p.FirstName + " " + p.LastName).ToLower().Contains(SearchText) || p.Email.ToLower().Contains(SearchText) || p.Company.ToLower().Contains(SearchText))), PageNumber, PageSize, OrderBy, OrderDir);
+        }
+
+        // No search text (or the text "null") matches every row.
+        private static string SearchFor(string SearchText)
+            => string.IsNullOrWhiteSpace(SearchText) || SearchText == "null" ? string.Empty : SearchText.ToLower();
+
+        // One page of the rows, by CreatedDate unless another column is asked for, and the count of all of them.
+        private static async Task<Tuple<string, int>> Page<T>(IQueryable<T> query, int PageNumber, int PageSize, string OrderBy, string OrderDir)
+        {
+            int TotalCount = await query.CountAsync();
+            return new Tuple<string, int>((await query.OrderBy(string.IsNullOrWhiteSpace(OrderBy) ? "CreatedDate" : OrderBy, OrderDir)
+                .Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(), TotalCount);
         }
         #endregion Admin lists
 
