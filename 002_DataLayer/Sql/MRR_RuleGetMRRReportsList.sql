@@ -3,9 +3,9 @@
 -- (all rows when it is empty), ordered by a column of the answer (Id when none) in the given direction.
 -- Pages start at 1. Created at start, after the schema (Program.cs).
 CREATE OR REPLACE FUNCTION "MRR_RuleGetMRRReportsList"(p_status integer, p_search text, p_type text, p_orderby text, p_orderdir text, p_page integer, p_size integer)
-RETURNS TABLE ("Id" bigint, "AssetSerial" text, "Status" integer, "CreatedDate" timestamp, "ModifiedDate" timestamp,
-    "ItemCode" text, "ItemName" text, "ItemClass" text, "Vendor" text, "CategoryId" bigint,
-    "CreatedById" bigint, "CreatedByUserName" text, "ModifiedById" bigint, "IsDeleted" boolean)
+RETURNS TABLE ("Id" bigint, "AssetSerial" citext, "Status" integer, "CreatedDate" timestamp, "ModifiedDate" timestamp,
+    "ItemCode" citext, "ItemName" citext, "ItemClass" citext, "Vendor" citext, "CategoryId" bigint,
+    "CreatedById" bigint, "CreatedByUserName" citext, "ModifiedById" bigint, "IsDeleted" boolean)
 LANGUAGE plpgsql AS $fn$
 BEGIN
     RETURN QUERY EXECUTE format($q$

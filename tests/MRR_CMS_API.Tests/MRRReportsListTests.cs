@@ -35,12 +35,12 @@ namespace MRR_CMS_API.Tests
         [Fact]
         public async Task SearchIsCountedAndPagedByStatusTypeAndText()
         {
-            Assert.Equal(3, (int)(await api.Get($"{R}GetMRRReportsListCount?Status=1&ReportType=Receipt&searchText=Valve"))["totalCount"]);
+            Assert.Equal(3, (int)(await api.Get($"{R}GetMRRReportsListCount?Status=1&ReportType=Receipt&searchText=valve"))["totalCount"]);
             var (rows, total) = await api.GetPage($"{R}GetMRRReportsList?Status=1&ReportType=Receipt&SearchText=Valve&OrderBy=ItemName&OrderDir=desc&PageNumber=2&PageSize=2");
             Assert.Equal(3, total);
             Assert.Equal("Valve A", (string)rows.Single()["ItemName"]);
 
-            (rows, total) = await api.GetPage($"{R}GetMRRReportsList?Status=1&ReportType=Receipt&SearchText=Acme&OrderBy=ItemName&OrderDir=asc&PageNumber=1&PageSize=10");
+            (rows, total) = await api.GetPage($"{R}GetMRRReportsList?Status=1&ReportType=Receipt&SearchText=ACME&OrderBy=ItemName&OrderDir=asc&PageNumber=1&PageSize=10");
             Assert.Equal(3, total);
             Assert.Equal(new[] { "Motor", "Valve A", "Valve B" }, rows.Select(r => (string)r["ItemName"]));
             Assert.Equal("SN-Motor", (string)rows[0]["AssetSerial"]);

@@ -12,7 +12,7 @@ namespace MRR_CMS_API.Tests
         public async Task RepeatRequestIsKeptOnce()
         {
             var first = await api.Post("/api/Unsubscribe/AddUnsubscribeEmail?email=jane@acme.test&unsubscribeReason=Too%20many");
-            var again = await api.Post("/api/Unsubscribe/AddUnsubscribeEmail?email=jane@acme.test&unsubscribeReason=Again");
+            var again = await api.Post("/api/Unsubscribe/AddUnsubscribeEmail?email=Jane@ACME.test&unsubscribeReason=Again");
             await api.Post("/api/Unsubscribe/AddUnsubscribeEmail?email=bob@corp.test&unsubscribeReason=Moved");
             Assert.Equal("Too many", (string)first.DataOf()["Reason"]);
             Assert.True((bool)again["IsSuccess"]);

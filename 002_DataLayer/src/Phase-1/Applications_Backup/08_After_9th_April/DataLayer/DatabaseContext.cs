@@ -11,7 +11,7 @@ using ModelLayer.DatabaseModels;
 
 namespace DataLayer
 {
-    public class DatabaseContext : DbContext
+    public partial class DatabaseContext : DbContext
     {
         public DatabaseContext(DbContextOptions<DatabaseContext> options) : base(options) { }
         public DbSet<Registration> Registrations { get; set; }
