@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using ModelLayer.DatabaseModels;
 using Newtonsoft.Json.Linq;
 
 namespace MRR_CMS_API.Tests
@@ -99,11 +100,19 @@ namespace MRR_CMS_API.Tests
             Assert.Contains(list, u => (string)u["Email"] == "zed@example.com");
             Assert.DoesNotContain(list, u => (int)u["UserType"] == 1);
 
+            // Zed has edited a FAQ (so is named in the change log) and added a report: the delete is soft and keeps both.
             var id = (long)(await UserByEmail("zed@example.com"))["RegistrationID"];
+            var faq = (await api.Post($"/api/Faqs/Add?LoginUserId={id}", new { PlaceholderFaqHeading = "Old", PlaceholderFaqContent = "c" })).DataOf();
+            faq["PlaceholderFaqHeading"] = "New";
+            await api.Post($"/api/Faqs/Update?LoginUserId={id}", faq);
+            var report = api.Seed(new MRRReports { Title = "Zed Report", CreatedBy = id, Category = new Category(), Language = new Language(), MRRCluster = new MRRCluster() });
             Assert.Equal("User deleted successfully.", (string)(await api.Post($"/api/Login/Delete?UserId={id}&LoginUserId={admin}"))["SuccessMessage"]);
             Assert.DoesNotContain((await api.Get("/api/Login/GetAllUserList")).DataOf(), u => (long)u["RegistrationID"] == id);
             Assert.Equal(2, (await api.GetPage("/api/Login/GetUserManagementData?SearchText=listed&PageNumber=1&PageSize=10")).TotalCount);
             Assert.Equal("User not found.", (string)(await api.Post($"/api/Login/Delete?UserId={id}&LoginUserId={admin}"))["ErrorMessage"]);
+            Assert.False((bool)(await Login("zed@example.com", "pw"))["IsSuccess"]);
+            Assert.Equal(id, (long)(await api.GetPage("/api/ChangesLogs/GetChangesLogsData?PageNumber=1&PageSize=10&TableName=Faqs")).Rows.Single()["UserId"]);
+            Assert.Equal("Zed Report", (string)(await api.Get($"/api/MRRReports/GetDataById?id={report.ReportId}")).DataOf()["Title"]);
         }
     }
 }

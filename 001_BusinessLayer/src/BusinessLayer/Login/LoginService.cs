@@ -42,7 +42,7 @@ namespace BusinessLayer.Login
             try
             {
                 Registration data = _context.Registrations.
-                    FirstOrDefault(p => p.Email == EmailId &&
+                    FirstOrDefault(p => p.Email == EmailId && p.IsValid == true &&
                     p.Password == _Encrypt.Encrypt(Password) &&
                     (p.UserType == 1 || p.UserType == 2 || p.UserType == 3 || p.UserType == 4));
 
@@ -253,7 +253,7 @@ namespace BusinessLayer.Login
         {
             try
             {
-                var IsDataExists = await _context.Registrations.AnyAsync(p => p.RegistrationID == Id);
+                var IsDataExists = await _context.Registrations.AnyAsync(p => p.RegistrationID == Id && p.IsValid == true);
 
                 if (!IsDataExists)
                 {
@@ -270,7 +270,7 @@ namespace BusinessLayer.Login
                         user.ModifiedBy = LoginUserId;
                         user.ModifiedDate = DateTime.UtcNow;
 
-                        _context.Remove(user);
+                        _context.Update(user);
 
                         if (Convert.ToBoolean(_context.SaveChanges()))
                         {
