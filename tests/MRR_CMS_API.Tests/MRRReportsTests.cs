@@ -126,8 +126,10 @@ namespace MRR_CMS_API.Tests
             var id = await AddId("Battery Market", "battery-market", description: "<p><strong>By Type</strong></p>\n<ul><li>Lithium</li><li>Lead</li></ul>\n<p>End.</p>");
             await api.Post($"{R}AddGraph?GraphTitle=Revenue&ReportId={id}&TypeId=1&XTitle=Year&YTitle=USD&Data=[1]&LoginUserId={user}");
             await api.Post($"{R}AddGraph?GraphTitle=Revenue%20by%20year&ReportId={id}&TypeId=1&XTitle=Year&YTitle=USD&Data=[2]&LoginUserId={user}");
-            var graph = (await api.Get($"{R}GetGraphsDataById?id={id}")).DataOf().Single();
-            Assert.Equal("Revenue by year", (string)graph["GraphTitle"]);
+            await api.Post($"{R}AddGraph?GraphTitle=Share&ReportId={id}&TypeId=2&XTitle=Region&YTitle=Share&Data=[3]&LoginUserId={user}");
+            await api.Post($"{R}AddGraph?GraphTitle=Adoption%20by%20region&ReportId={id}&TypeId=2&XTitle=Region&YTitle=Share&Data=[4]&LoginUserId={user}");
+            var graphs = (await api.Get($"{R}GetGraphsDataById?id={id}")).DataOf().OrderBy(g => (int)g["MRRGraphTypeId"]);
+            Assert.Equal(new[] { "Revenue by year [2]", "Adoption by region [4]" }, graphs.Select(g => $"{g["GraphTitle"]} {g["GraphData"]}"));
 
             var map = (await api.Get($"{R}GetMapReportSegmentDataById?id={id}")).DataOf();
             Assert.Equal(new[] { "Lithium", "Lead" }, map["SegmentDataList"][0]["ListData"].Select(i => (string)i));
@@ -170,6 +172,7 @@ namespace MRR_CMS_API.Tests
             Assert.Equal("Admin", (string)trash.Rows.Single()["RegistrationName"]);
             Assert.True((bool)(await api.Post($"{R}RestoreReport?Id={id}&LoginUserId={user}"))["IsSuccess"]);
             Assert.Equal(1, (await Page("tidal")).TotalCount);
+            Assert.Equal("[fr] Tidal Market", (string)(await api.Post($"{R}CloneCluster?ReportId={id}&LanguageId={fr}&LoginUserId={user}")).DataOf()["Title"]);
             Assert.Equal("CYBEDOR Reports not found.", (string)(await api.Post($"{R}Delete?Id=999&LoginUserId={user}"))["ErrorMessage"]);
         }
 
@@ -181,12 +184,13 @@ namespace MRR_CMS_API.Tests
             Assert.True((bool)(await api.Post($"{R}MapReport?PrId=5&ReportId={alpha}"))["IsSuccess"]);
             Assert.True((bool)(await api.Post($"{R}MapArticle?ArticleID=7&ReportId={alpha}"))["IsSuccess"]);
             Assert.Equal(2900m, (decimal)(await api.Get($"{R}ListByCountryCluster?ClusterId={global}")).DataOf().First(r => (long)r["ReportId"] == beta)["ClusterPrice"]);
-            foreach (var id in new[] { beta, alpha })
+            foreach (var id in new[] { beta, alpha, await AddId("Gamma Market", "gamma-market") })
                 await api.Post($"{R}MapCluster?ReportId={id}&ClusterId={pricing}&registrationID={user}");
             var (rows, total) = await api.GetPage($"{R}GetAllPricingReport?PageNumber=1&PageSize=10&OrderDir=asc&ReportType=Pricing");
             Assert.Equal(new[] { "Alpha ", "Beta " }, rows.Select(r => (string)r["Title"]));
+            Assert.Equal(2, total);
             Assert.Equal("Beta ", (string)(await api.GetPage($"{R}GetAllPricingReport?PageNumber=1&PageSize=10&OrderDir=desc&ReportType=Pricing")).Rows[0]["Title"]);
-            Assert.Equal(2, (await api.Get($"{R}ListByCluster?ClusterTitle=Pricing")).DataOf().Count());
+            Assert.Equal(3, (await api.Get($"{R}ListByCluster?ClusterTitle=Pricing")).DataOf().Count());
 
             var data = (await api.Get($"{R}GetDataById?id={alpha}")).DataOf();
             Assert.Equal((5, 7), ((long)data["PRId"], (long)data["ArticleID"]));

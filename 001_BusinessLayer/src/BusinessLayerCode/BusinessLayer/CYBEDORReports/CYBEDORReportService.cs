@@ -181,7 +181,7 @@ namespace BusinessLayer.MRRReports
                     };
                     await _context.AddAsync(obj);
                 }
-                cybedorGraph = _context.MRRGraphs.Include(r=>r.MRRReports).Where(r=>r.MRRReports.ReportId==ReportId).FirstOrDefault();
+                cybedorGraph = _context.MRRGraphs.Include(r=>r.MRRReports).Where(r=>r.MRRReports.ReportId==ReportId && r.MRRGraphTypeId == TypeId).FirstOrDefault();
                 if (result != null && cybedorGraph != null)
                 {
                     _context.Entry(cybedorGraph).CurrentValues.SetValues(result);

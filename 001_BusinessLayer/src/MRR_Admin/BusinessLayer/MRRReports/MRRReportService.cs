@@ -176,9 +176,10 @@ namespace BusinessLayer.MRRReports
                 query = OrderDir.ToLower() == "asc"
                     ? query.OrderBy(p => p.Title)
                     : query.OrderByDescending(p => p.Title);
+                query = query
+                 .Where(p =>( p.Title.ToLower().Contains("pricing report") || p.Title.ToLower().Contains("prices")));
                 var totalCount = await query.CountAsync();
                 var mrrList = (await query
-                 .Where(p =>( p.Title.ToLower().Contains("pricing report") || p.Title.ToLower().Contains("prices")))
                     .Skip((PageNumber - 1) * PageSize)
                     .Take(PageSize)
                     .ToListAsync()).Select(p => 

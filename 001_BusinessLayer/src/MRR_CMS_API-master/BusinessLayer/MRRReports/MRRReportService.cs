@@ -173,6 +173,7 @@ namespace BusinessLayer.MRRReports
                             }
 
                         }
+                        urlMapping ??= new URLMapping();
                         urlMapping.URLMappingId = 0;
                         urlMapping.TypeId = Clone.ReportId;
                         urlMapping.Type = 2;
