@@ -101,8 +101,11 @@ using (var scope = app.Services.CreateScope())
 {
     var database = scope.ServiceProvider.GetRequiredService<DatabaseContext>().Database;
     database.EnsureCreated();
-    using var sql = new StreamReader(typeof(DatabaseContext).Assembly.GetManifestResourceStream("DataLayer.Sql.MRR_RuleGetMRRReportsList.sql"));
-    database.ExecuteSqlRaw(sql.ReadToEnd());
+    foreach (var name in new[] { "MRR_RuleGetMRRReportsList", "CountryList" })
+    {
+        using var sql = new StreamReader(typeof(DatabaseContext).Assembly.GetManifestResourceStream($"DataLayer.Sql.{name}.sql"));
+        database.ExecuteSqlRaw(sql.ReadToEnd());
+    }
 }
 
 app.UseStaticFiles();

@@ -6,6 +6,8 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using ModelLayer.DatabaseModels;
+using ModelLayer.ResponseModel;
+using Newtonsoft.Json;
 using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Controllers
@@ -74,8 +76,8 @@ namespace MRR_CMS_API.Controllers
         public IActionResult MapCategoryFileUrl([FromForm] IFormFile file, long CategoryId, string fieldName)
         {
             var url = _fileUpload.UploadToAWS(file, _fileUploadOptions, "categories");
-            _categories.MapCategoryFileUrl(CategoryId, new List<Tuple<string, string>> { Tuple.Create(fieldName, url) });
-            return Ok(url);
+            var answer = _categories.MapCategoryFileUrl(CategoryId, new List<Tuple<string, string>> { Tuple.Create(fieldName, url) });
+            return JsonConvert.DeserializeObject<ResponseModel>(answer).IsSuccess ? Ok(url) : Content(answer, "application/json");
         }
     }
 }

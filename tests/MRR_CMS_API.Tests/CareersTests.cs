@@ -37,12 +37,13 @@ namespace MRR_CMS_API.Tests
         }
 
         [Fact]
-        public async Task CountryListShowsValidCountries()
+        public async Task CountryListShipsTheValidCountries()
         {
-            Assert.Equal("No Country found.", (string)(await api.Get("/api/Careers/GetCountryDataList"))["ErrorMessage"]);
-            api.Seed(new CountryList { CountryName = "India" });
             api.Seed(new CountryList { CountryName = "Atlantis", IsValid = false });
-            Assert.Equal("India", (string)(await api.Get("/api/Careers/GetCountryDataList")).DataOf().Single()["CountryName"]);
+            var countries = (await api.Get("/api/Careers/GetCountryDataList")).DataOf().Select(c => (string)c["CountryName"]).ToList();
+            Assert.Equal(249, countries.Count);
+            Assert.Contains("United States", countries);
+            Assert.DoesNotContain("Atlantis", countries);
         }
     }
 }

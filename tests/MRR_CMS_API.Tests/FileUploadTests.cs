@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using UtilityLayer.FileUpload;
 
 namespace MRR_CMS_API.Tests
@@ -42,6 +43,16 @@ namespace MRR_CMS_API.Tests
             using (var scope = api.Services.CreateScope())
                 scope.ServiceProvider.GetRequiredService<IFileUpload>().DeleteFileAsync(url.Substring(url.LastIndexOf('/') + 1), "services");
             Assert.Equal(HttpStatusCode.NotFound, (await s3.GetAsync(url)).StatusCode);
+        }
+
+        [Fact]
+        public async Task CategoryUploadAnswersTheUrlOrTheRefusal()
+        {
+            var id = (long)(await api.Post($"/api/Categories/AddCategory?LoginUserID={user}", new { CategoryName = "Solar", Url = "solar" })).DataOf()["CategoryId"];
+            var url = await Upload($"/api/Categories/MapCategoryFileUrl?CategoryId={id}&fieldName=CategoryIcon");
+            Assert.Equal(url, (string)(await api.Get($"/api/Categories/GetCategoryById?CategoryId={id}")).DataOf()["CategoryIcon"]);
+            var refused = JObject.Parse(await Upload("/api/Categories/MapCategoryFileUrl?CategoryId=999&fieldName=CategoryIcon"));
+            Assert.Equal("Category not found.", (string)refused["ErrorMessage"]);
         }
 
         [Fact]
