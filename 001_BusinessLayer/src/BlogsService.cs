@@ -170,11 +170,17 @@ namespace BusinessLayer.Blogs
                         blogs.ModifiedDate = DateTime.UtcNow;
                         _context.Entry(blogs).State = EntityState.Detached;
                         var obj = await _context.Blogs.FindAsync(blogs.BlogID);
+                        if (obj == null)
+                        {
+                            ResponseMessage.IsSuccess = false;
+                            ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "Blog");
+                            return JsonConvert.SerializeObject(ResponseMessage);
+                        }
                         obj.ModifiedBy = LoginUserId;
                         obj.ModifiedDate = DateTime.UtcNow;
                         _context.Entry(obj).CurrentValues.SetValues(blogs);
                         _context.Blogs.Update(obj);
-                        var url = _context.URLMapping.Where(p => p.TypeId == blogs.BlogID && p.Type == 1).FirstOrDefault();
+                        var url = _context.URLMapping.Where(p => p.TypeId == blogs.BlogID && p.Type == 1).FirstOrDefault() ?? new URLMapping { TypeId = blogs.BlogID };
                         url.Url = blogs.BlogUrl;
                         url.Type = 1;
                         url.ModifiedBy = LoginUserId;

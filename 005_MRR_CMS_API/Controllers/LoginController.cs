@@ -12,7 +12,7 @@ namespace MRR_CMS_API.Controllers
         public LoginController(ILogin login) { _login = login; }
 
         [HttpPost("Login")]
-        public IActionResult Login(string EmailId, string Password)
+        public IActionResult Login([FromForm] string EmailId, [FromForm] string Password)
             => Content(_login.Login(EmailId, Password), "application/json");
 
         [HttpGet("GetUserById")]
@@ -28,7 +28,7 @@ namespace MRR_CMS_API.Controllers
             => Content(_login.GetAllUserList(), "application/json");
 
         [HttpPost("ChangePassword")]
-        public IActionResult ChangePassword(string OldPassword, string NewPassword, long RegistrationID)
+        public IActionResult ChangePassword([FromForm] string OldPassword, [FromForm] string NewPassword, long RegistrationID)
             => Content(_login.ChangePassword(OldPassword, NewPassword, RegistrationID), "application/json");
 
         [HttpPost("AddUser")]

@@ -30,6 +30,7 @@ namespace MRR_CMS_API.Tests
             Assert.Equal("New heading", (string)heading["NewValue"]);
 
             Assert.Equal(1, (await api.GetPage("/api/ChangesLogs/GetChangesLogsData?SearchText=new&PageNumber=1&PageSize=10")).TotalCount);
+            Assert.Equal(2, (await api.GetPage("/api/ChangesLogs/GetChangesLogsData?SearchText=null&PageNumber=1&PageSize=10&TableName=Faqs")).TotalCount);
             Assert.Equal(new[] { "Faqs" }, (await api.Get("/api/ChangesLogs/GetChangeLogForDropDown")).DataOf().Select(t => (string)t));
         }
     }

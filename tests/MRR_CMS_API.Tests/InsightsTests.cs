@@ -90,7 +90,7 @@ namespace MRR_CMS_API.Tests
             Assert.Equal(5, (await api.Get("/api/Testimonial/ListOfTestimonial")).DataOf().Count());
 
             var home = (await api.Get("/api/Testimonial/GetHomePageData")).DataOf();
-            Assert.Equal(new[] { "Farah", "Eli", "Dana", "Chen", "Asha K" }, home["Testimonials"].Select(t => (string)t["Name"]));
+            Assert.Equal(new[] { "Asha K", "Farah", "Eli", "Dana", "Chen" }, home["Testimonials"].Select(t => (string)t["Name"]));
             Assert.Equal(2, home["Client"].Count());
             Assert.Equal("Home insight", (string)home["Insights"].First()["InsightTitle"]);
             Assert.Equal(mapped, (long)(await api.Get($"/api/Testimonial/GetHomePageData?CategoryId={category}")).DataOf()["Client"].Single()["ClientID"]);

@@ -104,6 +104,12 @@ namespace MRR_CMS_API.Tests
             Assert.Equal("EU", (string)(await api.Get($"/api/MRRCluster/GetDataById?Id={cluster}")).DataOf()["ClusterName"]);
             var prices = (await api.Get($"/api/MRRCluster/GetMappingDataById?Id={cluster}")).DataOf();
             Assert.Equal(5000m, (decimal)prices.Single()["ClusterPrice"]);
+            // A body without the creation and audit values keeps them; an empty mapping list only clears the prices.
+            Assert.True((bool)(await api.Post($"/api/MRRCluster/Update?Id={cluster}&ClusterName=EU&MappingData=[]&IsActive=true&registrationID={user}&LoginUserId={user}",
+                new { ClusterId = cluster, ClusterName = "EU", IsActive = true }))["IsSuccess"]);
+            var kept = (await api.Get($"/api/MRRCluster/GetDataById?Id={cluster}")).DataOf();
+            Assert.Equal((user, user), ((long)kept["CreatedBy"], (long)kept["ModifiedBy"]));
+            Assert.Empty((await api.Get($"/api/MRRCluster/GetMappingDataById?Id={cluster}")).DataOf());
 
             await api.Post($"/api/MRRCluster/Delete?Id={cluster}&LoginUserId={user}");
             Assert.False((bool)(await api.Get("/api/MRRCluster/List"))["IsSuccess"]);

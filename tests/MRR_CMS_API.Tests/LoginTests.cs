@@ -18,8 +18,18 @@ namespace MRR_CMS_API.Tests
         private Task<JObject> Add(string name, string email, string password, int userType = 2)
             => api.Post($"/api/Login/AddUser?LoginUserId={admin}", new { Name = name, Email = email, Password = password, UserType = userType });
 
+        // Passwords travel in a form body, not in the URL.
+        private async Task<JObject> PostForm(string url, params (string Name, string Value)[] fields)
+        {
+            var response = await api.CreateClient().PostAsync(url, new System.Net.Http.FormUrlEncodedContent(fields.ToDictionary(f => f.Name, f => f.Value)));
+            return JObject.Parse(await response.Content.ReadAsStringAsync());
+        }
+
         private Task<JObject> Login(string email, string password)
-            => api.Post($"/api/Login/Login?EmailId={email}&Password={System.Uri.EscapeDataString(password)}");
+            => PostForm("/api/Login/Login", ("EmailId", email), ("Password", password));
+
+        private Task<JObject> ChangePassword(long id, string oldPassword, string newPassword)
+            => PostForm($"/api/Login/ChangePassword?RegistrationID={id}", ("OldPassword", oldPassword), ("NewPassword", newPassword));
 
         private async Task<JObject> UserByEmail(string email)
             => (JObject)(await api.GetPage($"/api/Login/GetUserManagementData?SearchText=&PageNumber=1&PageSize=100")).Rows.Single(u => (string)u["Email"] == email);
@@ -30,16 +40,21 @@ namespace MRR_CMS_API.Tests
             for (var type = 1; type <= 5; type++)
                 Assert.True((bool)(await Add($"Type {type}", $"type{type}@example.com", "S3cret#pw", type))["IsSuccess"]);
 
+            var stored = new System.Collections.Generic.List<string>();
             for (var type = 1; type <= 4; type++)
             {
                 var ok = await Login($"type{type}@example.com", "S3cret#pw");
                 Assert.True((bool)ok["IsSuccess"]);
                 Assert.Equal("Logged in successfully.", (string)ok["SuccessMessage"]);
                 Assert.Equal(type, (int)ok.DataOf()["UserType"]);
-                Assert.NotEqual("S3cret#pw", (string)ok.DataOf()["Password"]);
+                stored.Add((string)ok.DataOf()["Password"]);
             }
+            // Salted: the same password is stored differently for each user.
+            Assert.Equal(4, stored.Distinct().Count());
+            Assert.DoesNotContain("S3cret#pw", stored);
 
-            foreach (var refused in new[] { await Login("type5@example.com", "S3cret#pw"), await Login("type2@example.com", "s3cret#pw"), await Login("nobody@example.com", "S3cret#pw") })
+            var inUrl = await api.Post("/api/Login/Login?EmailId=type1@example.com&Password=S3cret%23pw");
+            foreach (var refused in new[] { inUrl, await Login("type5@example.com", "S3cret#pw"), await Login("type2@example.com", "s3cret#pw"), await Login("nobody@example.com", "S3cret#pw") })
             {
                 Assert.False((bool)refused["IsSuccess"]);
                 Assert.Equal("Email id or password is wrong.", (string)refused["ErrorMessage"]);
@@ -52,12 +67,13 @@ namespace MRR_CMS_API.Tests
             await Add("Changer", "changer@example.com", "old-pass");
             var id = (long)(await UserByEmail("changer@example.com"))["RegistrationID"];
 
-            var wrong = await api.Post($"/api/Login/ChangePassword?OldPassword=not-it&NewPassword=new-pass&RegistrationID={id}");
+            var wrong = await ChangePassword(id, "not-it", "new-pass");
             Assert.False((bool)wrong["IsSuccess"]);
             Assert.Equal("Old password does not match.", (string)wrong["ErrorMessage"]);
+            Assert.Equal("Old password does not match.", (string)(await api.Post($"/api/Login/ChangePassword?OldPassword=old-pass&NewPassword=new-pass&RegistrationID={id}"))["ErrorMessage"]);
             Assert.True((bool)(await Login("changer@example.com", "old-pass"))["IsSuccess"]);
 
-            var changed = await api.Post($"/api/Login/ChangePassword?OldPassword=old-pass&NewPassword=new-pass&RegistrationID={id}");
+            var changed = await ChangePassword(id, "old-pass", "new-pass");
             Assert.Equal("Password changed successfully.", (string)changed["SuccessMessage"]);
             Assert.True((bool)(await Login("changer@example.com", "new-pass"))["IsSuccess"]);
             Assert.False((bool)(await Login("changer@example.com", "old-pass"))["IsSuccess"]);

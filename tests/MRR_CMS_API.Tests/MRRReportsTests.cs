@@ -108,6 +108,7 @@ namespace MRR_CMS_API.Tests
             await api.Post($"/api/Placeholder/Add?Text={{{{Sea}}}}&Value=North%20Sea&LoginUserId={user}");
             await api.Post($"{R}FindReplaceTextFromReport?ReportId={id}&FindText=Wind&ReplaceText={{{{Sea}}}}&LoginUserId={user}");
             Assert.Equal("Offshore North Sea to 2030", (string)(await api.Get($"{R}GetReportDataByReportId?id={id}")).DataOf()["ReportTitle"]);
+            Assert.Equal("MRR Reports could not be updated.", (string)(await api.Post($"{R}FindReplaceTextFromReport?ReportId=999&FindText=Wind&ReplaceText=Sea&LoginUserId={user}"))["ErrorMessage"]);
 
             var sea = (long)(await api.GetPage("/api/Placeholder/GetPlaceholderData?SearchText=sea&PageNumber=1&PageSize=1")).Rows[0]["PlaceholderId"];
             await api.Post($"/api/Placeholder/Update?PlaceholderId={sea}&Text={{{{Sea}}}}&Value=Baltic&LoginUserId={user}");
@@ -123,12 +124,14 @@ namespace MRR_CMS_API.Tests
         [Fact]
         public async Task GraphsAndSegments()
         {
-            var id = await AddId("Battery Market", "battery-market", description: "<p><strong>By Type</strong></p>\n<ul><li>Lithium</li><li>Lead</li></ul>\n<p>End.</p>");
+            var id = await AddId("Battery Market", "battery-market", description: "<p><strong>By Type</strong></p>\n<ul><li>Lithium</li><li>Lead</li></ul>\n<p>End.</p>\n<p><strong>By Region</strong></p>");
+            // An invalidated graph of the same type stays as it is.
+            api.Seed(new MRRGraphs { MRRReportId = id, MRRGraphTypeId = 1, GraphTitle = "Old", IsValid = false });
             await api.Post($"{R}AddGraph?GraphTitle=Revenue&ReportId={id}&TypeId=1&XTitle=Year&YTitle=USD&Data=[1]&LoginUserId={user}");
             await api.Post($"{R}AddGraph?GraphTitle=Revenue%20by%20year&ReportId={id}&TypeId=1&XTitle=Year&YTitle=USD&Data=[2]&LoginUserId={user}");
             await api.Post($"{R}AddGraph?GraphTitle=Share&ReportId={id}&TypeId=2&XTitle=Region&YTitle=Share&Data=[3]&LoginUserId={user}");
             await api.Post($"{R}AddGraph?GraphTitle=Adoption%20by%20region&ReportId={id}&TypeId=2&XTitle=Region&YTitle=Share&Data=[4]&LoginUserId={user}");
-            var graphs = (await api.Get($"{R}GetGraphsDataById?id={id}")).DataOf().OrderBy(g => (int)g["MRRGraphTypeId"]);
+            var graphs = (await api.Get($"{R}GetGraphsDataById?id={id}")).DataOf().Where(g => (bool)g["IsValid"]).OrderBy(g => (int)g["MRRGraphTypeId"]);
             Assert.Equal(new[] { "Revenue by year [2]", "Adoption by region [4]" }, graphs.Select(g => $"{g["GraphTitle"]} {g["GraphData"]}"));
 
             var map = (await api.Get($"{R}GetMapReportSegmentDataById?id={id}")).DataOf();
@@ -160,6 +163,7 @@ namespace MRR_CMS_API.Tests
             Assert.Equal("[fr] Capacity", (string)(await api.Get($"{R}GetGraphsDataById?id={cloneId}")).DataOf().Single()["GraphTitle"]);
             Assert.Equal(cloneId, (long)(await api.Get($"{R}GetURLMappingByUrlAndLanguage?Url=hydrogen-market&LanguageCode=fr")).DataOf()["ReportId"]);
             Assert.Equal("Report with the language already exists.", (string)(await api.Post($"{R}CloneCluster?ReportId={cloneId}&LanguageId={fr}&LoginUserId={user}"))["ErrorMessage"]);
+            Assert.Equal("Report with the language already exists.", (string)(await api.Post($"{R}CloneCluster?ReportId={id}&LanguageId={fr}&LoginUserId={user}"))["ErrorMessage"]);
         }
 
         [Fact]

@@ -52,6 +52,8 @@ namespace MRR_CMS_API.Tests
             Assert.False((bool)(await api.Post($"/api/News/Delete?NewsId={news["NewsId"]}&LoginUserId={user}"))["IsSuccess"]);
             Assert.DoesNotContain((await api.Get("/api/News/List")).DataOf(), u => (string)u == "merger-closed");
             Assert.Equal(0, (await api.GetPage("/api/News/GetNewsData?SearchText=merger&PageNumber=1&PageSize=5")).TotalCount);
+            await api.Post($"/api/News/Add?LoginUserId={user}", new { NewsTitle = "Merger reopened", NewsUrl = "merger-closed", IsActive = true });
+            Assert.Equal("Merger reopened", (string)(await api.Get("/api/News/GetNewsDataByUrl?Url=merger-closed")).DataOf()["NewsTitle"]);
         }
 
         [Fact]

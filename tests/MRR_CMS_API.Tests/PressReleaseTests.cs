@@ -80,6 +80,7 @@ namespace MRR_CMS_API.Tests
             var id = (long)(await Add("Wind rises", "wind-rises", first)).DataOf()["PRId"];
             Assert.Equal("Wind rises already exists.", (string)(await Add("Wind rises", "other-url", first))["ErrorMessage"]);
             Assert.Equal("wind-rises already exists.", (string)(await Add("Other title", "wind-rises", first))["ErrorMessage"]);
+            Assert.True((bool)(await api.Post($"/api/PressRelease/Add?LoginUserId={user}", new { Title = "Uncategorised", Url = "uncategorised", LanguageId = en }))["IsSuccess"]);
 
             var updated = await api.Post($"/api/PressRelease/Update?CategoryIdMapping={second}&LoginUserId={user}",
                 new { PRId = id, Title = "Wind soars", Url = "wind-soars", LanguageId = en, status = 1, IsActive = true });

@@ -70,6 +70,7 @@ namespace MRR_CMS_API.Tests
             Assert.Contains("Please", (string)mail["html"]);
             var admin = Assert.Single(await Website.Mails(m => (string)m["subject"] == "New Sample Request: " + report.Title));
             Assert.Equal("admin@mrr.example", (string)admin["to"][0]["address"]);
+            Assert.True((bool)(await Ask(Website.Unique("ada"), 999999, 1))["IsSuccess"]);
         }
 
         [Fact]

@@ -184,7 +184,7 @@ namespace BusinessLayer.MRRLicense
         {
             try
             {
-                if (await _context.License.AnyAsync(p => p.Priority == license.Priority && p.LicenseId != license.LicenseId))
+                if (await _context.License.AnyAsync(p => p.Priority == license.Priority && p.LicenseId != license.LicenseId && p.IsValid == true))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Priority");
@@ -276,6 +276,11 @@ namespace BusinessLayer.MRRLicense
                         ResponseMessage.IsSuccess = false;
                         ResponseMessage.ErrorMessage = Messages.DataNotDeleted.Replace("@Type", "Addon Mapping");
                     }
+                }
+                else if (await _context.LicenseNew.AnyAsync(p => p.LicenseId == FirstField && p.AddOnSubCategoryID == SecondField))
+                {
+                    ResponseMessage.IsSuccess = false;
+                    ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Addon Mapping");
                 }
                 else
                 {

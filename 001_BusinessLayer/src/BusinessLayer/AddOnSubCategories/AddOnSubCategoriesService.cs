@@ -214,7 +214,7 @@ namespace BusinessLayer.AddOnSubCategories
                         result.Price = Convert.ToDecimal(Price);
                         result.Description = Description;
                         result.ModifiedBy = LoginUserID;
-                        result.ModifiedDate = DateTime.Now;
+                        result.ModifiedDate = DateTime.UtcNow;
                         _context.Entry(result).State = EntityState.Detached;
                         _context.Update(result);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))

@@ -87,11 +87,11 @@ namespace BusinessLayer.MRRReports
                           //  category id =0
                           && ((CategoryId == 0
                               && (!hasSearchText
-                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.Contains(SearchText.ToLower()))))
+                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.ToLower().Contains(SearchText.ToLower()))))
                           ///category id !0
                           || ((CategoryId > 0 && p.CategoryId == CategoryId)
                               && (!hasSearchText
-                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.Contains(SearchText.ToLower())))))
+                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.ToLower().Contains(SearchText.ToLower())))))
                           && p.IsActive == true
                           && p.IsValid == true
                           && p.Status == (byte)ModelLayer.Model.MReport.Status.Approved
@@ -105,11 +105,11 @@ namespace BusinessLayer.MRRReports
                                            
                                            && ((CategoryId == 0
                                               && (!hasSearchText
-                                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.Contains(SearchText.ToLower()))))
+                                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.ToLower().Contains(SearchText.ToLower()))))
                                              
                                               || ((CategoryId > 0 && p.CategoryId == CategoryId)
                                               && (!hasSearchText
-                                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.Contains(SearchText.ToLower())))))
+                                                  || (p.Title.ToLower().Contains(SearchText.ToLower()) || p.Description.ToLower().Contains(SearchText.ToLower())))))
                                               
                                           && p.IsActive == true
                                           && p.IsValid == true

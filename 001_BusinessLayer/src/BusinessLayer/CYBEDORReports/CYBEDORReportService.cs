@@ -64,8 +64,8 @@ namespace BusinessLayer.MRRReports
                     data = reportTableSegments.Select(s => new SegmentModel
                     {
                         Heading = HtmlUtilities.GetNodeInnerText(s.InnerText).Replace(((char)160), ' ').Trim(),
-                        ListData = (!(s.NextSibling.NextSibling.Name.Equals("ul", StringComparison.OrdinalIgnoreCase)) ||
-                                    s.NextSibling.NextSibling.NextSibling.Name.Equals("p", StringComparison.Ordinal) ? "" :
+                        ListData = (!(s.NextSibling?.NextSibling?.Name.Equals("ul", StringComparison.OrdinalIgnoreCase) ?? false) ||
+                                    (s.NextSibling.NextSibling.NextSibling?.Name.Equals("p", StringComparison.Ordinal) ?? false) ? "" :
                                     CommonFunction.GetUnorderedListData(s.NextSibling.NextSibling)).Split(", ", StringSplitOptions.RemoveEmptyEntries),
                     }).Where(s => !string.IsNullOrWhiteSpace(s.Heading) && s.ListData.Any()).ToList();
 

@@ -153,7 +153,7 @@ namespace BusinessLayer.CapexCalculate
                     {
                         await transaction.RollbackAsync();
                         responseData.IsSuccess = false;
-                        responseData.SuccessMessage = Messages.DataNotAdded.Replace("@Type", "Capex request");
+                        responseData.ErrorMessage = Messages.DataNotAdded.Replace("@Type", "Capex request");
                     }
                     return JsonConvert.SerializeObject(responseData);
                 }

@@ -67,7 +67,7 @@ namespace BusinessLayer.ChangesLogs
                 bool hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null";
 
                 var query = _context.ChangeLog.Include(p => p.Registration)
-                    .Where(p => hasSearchText && (p.Registration.Name.ToLower().Contains(SearchText.ToLower())            || p.Title.ToLower().Contains(SearchText.ToLower())));
+                    .Where(p => !hasSearchText || (p.Registration.Name.ToLower().Contains(SearchText.ToLower())            || p.Title.ToLower().Contains(SearchText.ToLower())));
 
                 if (!string.IsNullOrEmpty(TableName))
                 {

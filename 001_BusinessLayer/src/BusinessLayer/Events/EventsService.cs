@@ -210,6 +210,12 @@ namespace BusinessLayer.Events
                 try
                 {
                     ModelLayer.DatabaseModels.Events result = await _context.Events.FindAsync(events.EventsId);
+                    if (result == null)
+                    {
+                        ResponseMessage.IsSuccess = false;
+                        ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "Events");
+                        return JsonConvert.SerializeObject(ResponseMessage);
+                    }
                     events.ModifiedBy = LoginUserId;
                     events.ModifiedDate = DateTime.UtcNow;
                     _context.Entry(result).CurrentValues.SetValues(events);

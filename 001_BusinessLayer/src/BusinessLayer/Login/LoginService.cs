@@ -43,10 +43,9 @@ namespace BusinessLayer.Login
             {
                 Registration data = _context.Registrations.
                     FirstOrDefault(p => p.Email == EmailId && p.IsValid == true &&
-                    p.Password == _Encrypt.Encrypt(Password) &&
                     (p.UserType == 1 || p.UserType == 2 || p.UserType == 3 || p.UserType == 4));
 
-                if (data != null)
+                if (data != null && _Encrypt.VerifyPassword(Password, data.Password))
                 {
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.Data = JsonConvert.SerializeObject(data);
@@ -79,9 +78,9 @@ namespace BusinessLayer.Login
         {
             var user = _context.Registrations.Find(RegistrationID);
 
-            if (_Encrypt.Decrypt(user.Password) == OldPassword)
+            if (user != null && _Encrypt.VerifyPassword(OldPassword, user.Password))
             {
-                user.Password = _Encrypt.Encrypt(NewPassword);
+                user.Password = _Encrypt.HashPassword(NewPassword);
                 _context.Update(user);
                 if (Convert.ToBoolean(_context.SaveChanges()))
                 {
@@ -91,7 +90,7 @@ namespace BusinessLayer.Login
                 else
                 {
                     ResponseMessage.IsSuccess = false;
-                    ResponseMessage.ErrorMessage = Messages.ChangeMessage.Replace("@Type", "Password");
+                    ResponseMessage.ErrorMessage = Messages.DataNotUpdated.Replace("@Type", "Password");
                 }
             }
             else
@@ -166,7 +165,7 @@ namespace BusinessLayer.Login
                 {
                     using var Trasaction = _context.Database.BeginTransaction();
 
-                    var Password = _Encrypt.Encrypt(registration.Password);
+                    var Password = _Encrypt.HashPassword(registration.Password);
                     registration.Password = Password;
                     registration.CreatedBy = RegistrationID;
                     registration.ModifiedBy = RegistrationID;
@@ -216,7 +215,7 @@ namespace BusinessLayer.Login
                     using var Trasaction = _context.Database.BeginTransaction();
 
                     registration.ModifiedBy = RegistrationID;
-                    registration.Password = _Encrypt.Encrypt(registration.Password);
+                    registration.Password = _Encrypt.HashPassword(registration.Password);
                     _context.Update(registration);
 
                     if (Convert.ToBoolean(await _context.SaveChangesAsync()))

@@ -20,7 +20,7 @@ namespace BusinessLayer.MRRReports
         {
             try
             {
-                if (await _context.MRRReports.Include( p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId))
+                if (await _context.MRRReports.Include( p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1))
                 {
                     var List = await _context.MRRReports.Include( p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).Where(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1).OrderByDescending(p => p.PublishedDate)
                      .Select(p => new MRRReportsListData

@@ -16,7 +16,7 @@ namespace BusinessLayer.MRRReports
         {
             try
             {
-                if (await _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId))
+                if (await _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1 && p.IsActive == true))
                 {
                     var data = await _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).Where(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1 && p.IsActive == true).OrderByDescending(p => p.PublishedDate).Take(14).Select(p => new MRRReportsListData()
                     {

@@ -186,6 +186,12 @@ namespace BusinessLayer.MRRReports
             try
             {
                 ModelLayer.DatabaseModels.MRRReports reportItem = await _context.MRRReports.Where(p => p.IsValid == true && p.ReportId == ReportId).FirstOrDefaultAsync();
+                if (reportItem == null || string.IsNullOrEmpty(FindText))
+                {
+                    ResponseMessage.IsSuccess = false;
+                    ResponseMessage.ErrorMessage = Messages.DataNotUpdated.Replace("@Type", "MRR Reports");
+                    return JsonConvert.SerializeObject(ResponseMessage);
+                }
 
                 reportItem.PlaceholderTitle = reportItem.PlaceholderTitle.Contains(FindText) ? reportItem.PlaceholderTitle.Replace(FindText, ReplaceText) : reportItem.PlaceholderTitle;
                 reportItem.PlaceholderShortTitle = reportItem.PlaceholderShortTitle.Contains(FindText) ? reportItem.PlaceholderShortTitle.Replace(FindText, ReplaceText) : reportItem.PlaceholderShortTitle;

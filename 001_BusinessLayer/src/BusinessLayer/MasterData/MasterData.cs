@@ -88,6 +88,12 @@ namespace BusinessLayer.MasterData
                 else
                 {
                     Language obj = await _context.Languages.FindAsync(LanguageId);
+                    if (obj == null)
+                    {
+                        ResponseMessage.IsSuccess = false;
+                        ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "Language");
+                        return JsonConvert.SerializeObject(ResponseMessage);
+                    }
                     obj.LanguageName = LanguageName;
                     obj.LanguageCode = LanguageEnglishName;
                     obj.DataSetLanguageCode = DataSetLanguageCode;
@@ -280,6 +286,12 @@ namespace BusinessLayer.MasterData
                 else
                 {
                     ResearchDataType obj = await _context.ResearchDataTypes.FindAsync(ResearchDataTypeId);
+                    if (obj == null)
+                    {
+                        ResponseMessage.IsSuccess = false;
+                        ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "Data Availability Selection Field");
+                        return JsonConvert.SerializeObject(ResponseMessage);
+                    }
                     obj.ResearchDataTypeName = ResearchDataTypeName;
                     obj.ModifiedBy = registrationID;
                     obj.ModifiedDate = DateTime.UtcNow;
@@ -496,6 +508,12 @@ namespace BusinessLayer.MasterData
                 else
                 {
                     SegmentDataType obj = await _context.SegmentDataTypes.FindAsync(SegmentDataId);
+                    if (obj == null)
+                    {
+                        ResponseMessage.IsSuccess = false;
+                        ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "Segment Data");
+                        return JsonConvert.SerializeObject(ResponseMessage);
+                    }
                     obj.SegmentDataName = SegmentDataName;
                     obj.ModifiedBy = registrationID;
                     obj.ModifiedDate = DateTime.UtcNow;

@@ -55,7 +55,7 @@ namespace BusinessLayer.Placeholders
         {
             try
             {
-                if (await _context.Placeholders.AnyAsync(p => p.Text == Text))
+                if (await _context.Placeholders.AnyAsync(p => p.Text == Text && p.IsValid == true))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Text");

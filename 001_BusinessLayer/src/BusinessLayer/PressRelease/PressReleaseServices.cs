@@ -68,7 +68,7 @@ namespace BusinessLayer.PressRelease
                     if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                     {
                         List<PressReleaseCategoryMapping> categoryTagsMappingList = new List<PressReleaseCategoryMapping>();
-                        foreach (string I in CategoryIdMapping.Split(",", StringSplitOptions.None))
+                        foreach (string I in (CategoryIdMapping ?? "").Split(",", StringSplitOptions.RemoveEmptyEntries))
                         {
                             PressReleaseCategoryMapping categoryMapping = new PressReleaseCategoryMapping()
                             {
@@ -84,7 +84,7 @@ namespace BusinessLayer.PressRelease
                         #region Save Records
                         await _context.AddRangeAsync(categoryTagsMappingList);
 
-                        if (Convert.ToBoolean(await _context.SaveChangesAsync()))
+                        if (Convert.ToBoolean(await _context.SaveChangesAsync()) || !categoryTagsMappingList.Any())
                         {
                             URLMapping uRLMapping = new URLMapping()
                             {
@@ -110,7 +110,7 @@ namespace BusinessLayer.PressRelease
                         {
                             await Transaction.RollbackAsync();
                             ResponseMessage.IsSuccess = false;
-                            ResponseMessage.SuccessMessage = Messages.DataNotAdded.Replace("@Type", "PressRelease");
+                            ResponseMessage.ErrorMessage = Messages.DataNotAdded.Replace("@Type", "PressRelease");
                         }
                         #endregion
                     }
@@ -210,7 +210,7 @@ namespace BusinessLayer.PressRelease
                             {
                                 await Transaction.RollbackAsync();
                                 ResponseMessage.IsSuccess = false;
-                                ResponseMessage.SuccessMessage = Messages.DataNotAdded.Replace("@Type", "PressRelease");
+                                ResponseMessage.ErrorMessage = Messages.DataNotAdded.Replace("@Type", "PressRelease");
                             }
                             #endregion
                         }
@@ -637,7 +637,7 @@ namespace BusinessLayer.PressRelease
                 {
                     searchByText = searchText;
                 }
-                var data = await _context.PressReleases.AsNoTracking().Where(p => p.Title.Contains(searchByText)).ToListAsync();
+                var data = await _context.PressReleases.AsNoTracking().Where(p => p.Title.Contains(searchByText) && p.IsValid == true).ToListAsync();
 
                 ResponseMessage.IsSuccess = true;
                 ResponseMessage.Data = JsonConvert.SerializeObject(data);

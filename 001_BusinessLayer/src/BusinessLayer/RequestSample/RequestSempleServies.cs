@@ -60,12 +60,12 @@ namespace BusinessLayer.RequestSample
                     string ReportType = string.Empty;
                     if (RequestType != 7)
                     {
-                        ReportTitle = _context.MRRReports.Where(p => p.ReportId == ReportId).FirstOrDefault().Title;
+                        ReportTitle = _context.MRRReports.Where(p => p.ReportId == ReportId).FirstOrDefault()?.Title;
                         ReportType = "CYBEDOR Reports";
                     }
                     else
                     {
-                        ReportTitle = _context.Insights.Where(p => p.InsightID == ReportId).FirstOrDefault().InsightTitle;
+                        ReportTitle = _context.Insights.Where(p => p.InsightID == ReportId).FirstOrDefault()?.InsightTitle;
                         ReportType = "Insights";
                     }
                     ContactUsEmailSendModel model = new ContactUsEmailSendModel()

@@ -33,6 +33,8 @@ namespace BusinessLayer.Testimonial
             {
                 try
                 {
+                    testimonial.CreatedBy = LoginUserId;
+                    testimonial.CreatedDate = DateTime.UtcNow;
                      _context.Add(testimonial);
                     
                     if (Convert.ToBoolean(await _context.SaveChangesAsync()))
@@ -172,6 +174,7 @@ namespace BusinessLayer.Testimonial
             else if (await _context.Testimonial.AnyAsync(p => p.TestimonialId == testimonial.TestimonialId))
             {
                 testimonial.ModifiedBy = LoginUserId;
+                testimonial.ModifiedDate = DateTime.UtcNow;
                 _context.Entry(testimonial).State = EntityState.Detached;
                 _context.Update(testimonial);
                 if (Convert.ToBoolean(_context.SaveChanges()))
@@ -233,7 +236,7 @@ namespace BusinessLayer.Testimonial
 
                 if (CategoryId > 0)
                 {
-                    Clients = await _context.CategoryClientMappings.Include(p => p.Clients).Where(p => p.CategoryId == CategoryId).Select(p => p.Clients).ToListAsync();
+                    Clients = await _context.CategoryClientMappings.Include(p => p.Clients).Where(p => p.CategoryId == CategoryId && p.Clients.IsValid == true).Select(p => p.Clients).ToListAsync();
                 }
                 else
                 {

@@ -6,7 +6,8 @@ using Microsoft.Extensions.Configuration;
 namespace UtilityLayer.EncryptDecrypt
 {
     // AES-CBC with a key and IV derived from the "EncryptDecrypt:Key" setting: the same text always
-    // gives the same cipher text (stored passwords are compared with Encrypt(input)) and Decrypt reverses it.
+    // gives the same cipher text and Decrypt reverses it. Passwords are not encrypted but hashed: PBKDF2
+    // (SHA-256) with a random salt per password, stored as "salt.hash" in Base64, checked by VerifyPassword.
     public class EncrypDecrypt : IEncrypDecrypt
     {
         private readonly byte[] key;
@@ -31,6 +32,19 @@ namespace UtilityLayer.EncryptDecrypt
             using var aes = Aes.Create();
             aes.Key = key;
             return Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(stringToDecrypt), iv));
+        }
+
+        public string HashPassword(string password)
+        {
+            var salt = RandomNumberGenerator.GetBytes(16);
+            return Convert.ToBase64String(salt) + "." + Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password, salt, 100000, HashAlgorithmName.SHA256, 32));
+        }
+
+        public bool VerifyPassword(string password, string hashedPassword)
+        {
+            var parts = hashedPassword.Split('.');
+            return password != null && parts.Length == 2 && CryptographicOperations.FixedTimeEquals(Convert.FromBase64String(parts[1]),
+                Rfc2898DeriveBytes.Pbkdf2(password, Convert.FromBase64String(parts[0]), 100000, HashAlgorithmName.SHA256, 32));
         }
     }
 }

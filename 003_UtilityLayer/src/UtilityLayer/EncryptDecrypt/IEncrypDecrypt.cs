@@ -4,5 +4,7 @@ namespace UtilityLayer.EncryptDecrypt
     {
         string Decrypt(string stringToDecrypt);
         string Encrypt(string stringToEncrypt);
+        string HashPassword(string password);
+        bool VerifyPassword(string password, string hashedPassword);
     }
 }

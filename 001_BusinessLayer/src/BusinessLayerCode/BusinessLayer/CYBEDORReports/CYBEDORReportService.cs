@@ -126,7 +126,7 @@ namespace BusinessLayer.MRRReports
                                 await Transaction.RollbackAsync();
                                 ResponseMessage.IsSuccess = false;
                                 ResponseMessage.IsRedirect = false;
-                                ResponseMessage.SuccessMessage = Messages.DataNotAdded.Replace("@Type", "CYBEDOR Report");
+                                ResponseMessage.ErrorMessage = Messages.DataNotAdded.Replace("@Type", "CYBEDOR Report");
                                 return JsonConvert.SerializeObject(ResponseMessage);
                             }
                         }
@@ -181,7 +181,7 @@ namespace BusinessLayer.MRRReports
                     };
                     await _context.AddAsync(obj);
                 }
-                cybedorGraph = _context.MRRGraphs.Include(r=>r.MRRReports).Where(r=>r.MRRReports.ReportId==ReportId && r.MRRGraphTypeId == TypeId).FirstOrDefault();
+                cybedorGraph = _context.MRRGraphs.Include(r=>r.MRRReports).Where(r=>r.MRRReports.ReportId==ReportId && r.MRRGraphTypeId == TypeId && r.IsValid == true).FirstOrDefault();
                 if (result != null && cybedorGraph != null)
                 {
                     _context.Entry(cybedorGraph).CurrentValues.SetValues(result);
@@ -195,7 +195,7 @@ namespace BusinessLayer.MRRReports
                 else
                 {
                     ResponseMessage.IsSuccess = false;
-                    ResponseMessage.SuccessMessage = Messages.DataNotAdded.Replace("@Type", "Graph Data");
+                    ResponseMessage.ErrorMessage = Messages.DataNotAdded.Replace("@Type", "Graph Data");
                 }
             }
             catch (Exception)

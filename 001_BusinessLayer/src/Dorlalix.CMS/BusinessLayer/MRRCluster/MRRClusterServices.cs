@@ -47,7 +47,7 @@ namespace BusinessLayer.MRRCluster
                             List<MRRClusterLicenseMapping> MrrClusterLicenseMapping = JsonConvert.DeserializeObject<List<MRRClusterLicenseMapping>>(MappingData);
                             MrrClusterLicenseMapping.ForEach(p => { p.ClusterId = data.ClusterId; });
                             await _context.AddRangeAsync(MrrClusterLicenseMapping);
-                            if (Convert.ToBoolean(await _context.SaveChangesAsync()))
+                            if (Convert.ToBoolean(await _context.SaveChangesAsync()) || !MrrClusterLicenseMapping.Any())
                             {
                                 await Transaction.CommitAsync();
                                 ResponseMessage.IsSuccess = true;
@@ -211,8 +211,13 @@ namespace BusinessLayer.MRRCluster
                         data.ModifiedDate = DateTime.UtcNow;
 
                         var EAttribute = await _context.MRRCluster.FindAsync(mRRCluster.ClusterId);
-                        EAttribute.ModifiedBy = LoginUserId;
-                        EAttribute.ModifiedDate = DateTime.UtcNow;
+                        mRRCluster.ClusterName = ClusterName;
+                        mRRCluster.IsActive = IsActive;
+                        mRRCluster.CreatedBy = EAttribute.CreatedBy;
+                        mRRCluster.CreatedDate = EAttribute.CreatedDate;
+                        mRRCluster.IsValid = EAttribute.IsValid;
+                        mRRCluster.ModifiedBy = LoginUserId;
+                        mRRCluster.ModifiedDate = DateTime.UtcNow;
                         _context.Entry(EAttribute).CurrentValues.SetValues(mRRCluster);
                         _context.Update(EAttribute);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
@@ -226,7 +231,7 @@ namespace BusinessLayer.MRRCluster
                             List<MRRClusterLicenseMapping> x = JsonConvert.DeserializeObject<List<MRRClusterLicenseMapping>>(MappingData);
                             x.ForEach(p => { p.ClusterId = data.ClusterId; });
                             _context.AddRange(x);
-                            if (Convert.ToBoolean(await _context.SaveChangesAsync()))
+                            if (Convert.ToBoolean(await _context.SaveChangesAsync()) || !x.Any())
                             {
                                 await Transaction.CommitAsync();
                                 ResponseMessage.IsSuccess = true;

@@ -52,6 +52,11 @@ namespace BusinessLayer.News
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = UtilityLayer.StaticMessages.Messages.AlreadyExists.Replace("@Type", News.NewsTitle);
                 }
+                else if (await _context.News.AnyAsync(p => p.NewsUrl == News.NewsUrl && p.IsValid == true))
+                {
+                    ResponseMessage.IsSuccess = false;
+                    ResponseMessage.ErrorMessage = UtilityLayer.StaticMessages.Messages.AlreadyExists.Replace("@Type", "News Url");
+                }
                 else
                 {
                     News.CreatedBy = LoginUserId;
@@ -138,6 +143,12 @@ namespace BusinessLayer.News
                         News.ModifiedDate = DateTime.UtcNow;
                         _context.Entry(News).State = Microsoft.EntityFrameworkCore.EntityState.Detached;
                         var existing = await _context.News.FindAsync(News.NewsId);
+                        if (existing == null)
+                        {
+                            ResponseMessage.IsSuccess = false;
+                            ResponseMessage.ErrorMessage = UtilityLayer.StaticMessages.Messages.DataNotFound.Replace("@Type", "News");
+                            return JsonConvert.SerializeObject(ResponseMessage);
+                        }
                         existing.ModifiedBy = LoginUserId;
                         existing.ModifiedDate = DateTime.UtcNow;
                         _context.Entry(existing).CurrentValues.SetValues(News);
@@ -292,7 +303,7 @@ namespace BusinessLayer.News
                 }
                 else
                 {
-                    var News = await _context.News.AsNoTracking().Where(p => p.Industry == industry && p.IsActive && p.IsValid).Select(p => new ModelLayer.DatabaseModels.News
+                    var News = await _context.News.AsNoTracking().Where(p => p.NewsId != currentItemId && p.IsActive && p.IsValid).Select(p => new ModelLayer.DatabaseModels.News
                     {
                         NewsTitle = p.NewsTitle,
                         CardImage = p.CardImage,
@@ -435,7 +446,7 @@ namespace BusinessLayer.News
             {
                 if (await _context.News.AnyAsync(p => p.NewsUrl == Url && p.IsValid == true))
                 {
-                    ModelLayer.DatabaseModels.News news = await _context.News.AsNoTracking().Where(p => p.NewsUrl == Url).FirstOrDefaultAsync();
+                    ModelLayer.DatabaseModels.News news = await _context.News.AsNoTracking().Where(p => p.NewsUrl == Url && p.IsValid == true).FirstOrDefaultAsync();
 
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.Data = JsonConvert.SerializeObject(news);

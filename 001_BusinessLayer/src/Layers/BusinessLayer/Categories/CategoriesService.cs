@@ -263,7 +263,7 @@ namespace BusinessLayer.Categories
             }
             else
             {
-                this.ResponseMessage.IsSuccess = true;
+                this.ResponseMessage.IsSuccess = false;
                 this.ResponseMessage.ErrorMessage = Messages.DataNotFound.Replace("@Type", "Inudstries");
             }
             return JsonConvert.SerializeObject(ResponseMessage);

@@ -173,7 +173,7 @@ namespace BusinessLayer.MRRReports
                     query = query.Where(p => p.Title.ToLower().Contains(SearchText));
                 }
                
-                query = OrderDir.ToLower() == "asc"
+                query = OrderDir?.ToLower() == "asc"
                     ? query.OrderBy(p => p.Title)
                     : query.OrderByDescending(p => p.Title);
                 query = query
@@ -187,8 +187,8 @@ namespace BusinessLayer.MRRReports
                     {
                         Id = p.ReportId,
                         Url = p.Url,
-                        Title = p.Title.Contains("Pricing Report") ? p.Title.Split(new[] { "Pricing Report" }, StringSplitOptions.None)[0] :
-                        p.Title.Contains("Prices") ? p.Title.Split(new[] { "Prices" }, StringSplitOptions.None)[0] : p.Title
+                        Title = p.Title.Contains("Pricing Report", StringComparison.OrdinalIgnoreCase) ? p.Title.Substring(0, p.Title.IndexOf("Pricing Report", StringComparison.OrdinalIgnoreCase)) :
+                        p.Title.Contains("Prices", StringComparison.OrdinalIgnoreCase) ? p.Title.Substring(0, p.Title.IndexOf("Prices", StringComparison.OrdinalIgnoreCase)) : p.Title
                     })
                     .ToList();
                 return new Tuple<string, int>(mrrList.SerializeObjectWithLoopHandling(), totalCount);

@@ -122,7 +122,7 @@ namespace BusinessLayer.MRRReports
         {
             try
             {
-                if (_context.MRRReports.Any(p => p.ReportId == ReportId && p.LanguageId == LanguageId))
+                if (_context.MRRReports.Any(p => p.LanguageId == LanguageId && p.Url == _context.MRRReports.Where(r => r.ReportId == ReportId).Select(r => r.Url).FirstOrDefault()))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Report with the language");

@@ -196,10 +196,10 @@ namespace DataLayer
                 tuplesToCheck.Add(("PressRelease", "Title"));
                 tuplesToCheck.Add(("Services", "Title"));
                 tuplesToCheck.Add(("BecomePublisher", "Name"));
-                tuplesToCheck.Add(("Careers", "Name"));
-                tuplesToCheck.Add(("Categories", "CategoryName"));
+                tuplesToCheck.Add(("Career", "Name"));
+                tuplesToCheck.Add(("Category", "CategoryName"));
                 tuplesToCheck.Add(("Clients", "Name"));
-                tuplesToCheck.Add(("Languages", "LanguageName"));
+                tuplesToCheck.Add(("Language", "LanguageName"));
                 tuplesToCheck.Add(("Faqs", "FaqHeading"));
                 tuplesToCheck.Add(("Blogs", "BlogTitle"));
                 tuplesToCheck.Add(("MRRCluster", "ClusterName"));
