@@ -38,11 +38,12 @@ namespace MRR_CMS_API.Tests
         }
 
         // Calls an action that answers with a ResponseModel.
+        // A body that is HttpContent (a form, say) is sent as it is; any other body as JSON.
         public async Task<JObject> Send(HttpMethod method, string url, object body = null)
         {
             var request = new HttpRequestMessage(method, url);
             if (body != null)
-                request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                request.Content = body as HttpContent ?? new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
             var response = await CreateClient().SendAsync(request);
             var text = await response.Content.ReadAsStringAsync();
             Assert.True(response.IsSuccessStatusCode, text);

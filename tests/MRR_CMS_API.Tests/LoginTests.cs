@@ -19,11 +19,8 @@ namespace MRR_CMS_API.Tests
             => api.Post($"/api/Login/AddUser?LoginUserId={admin}", new { Name = name, Email = email, Password = password, UserType = userType });
 
         // Passwords travel in a form body, not in the URL.
-        private async Task<JObject> PostForm(string url, params (string Name, string Value)[] fields)
-        {
-            var response = await api.CreateClient().PostAsync(url, new System.Net.Http.FormUrlEncodedContent(fields.ToDictionary(f => f.Name, f => f.Value)));
-            return JObject.Parse(await response.Content.ReadAsStringAsync());
-        }
+        private Task<JObject> PostForm(string url, params (string Name, string Value)[] fields)
+            => api.Post(url, new System.Net.Http.FormUrlEncodedContent(fields.ToDictionary(f => f.Name, f => f.Value)));
 
         private Task<JObject> Login(string email, string password)
             => PostForm("/api/Login/Login", ("EmailId", email), ("Password", password));

@@ -37,14 +37,17 @@ namespace UtilityLayer.EncryptDecrypt
         public string HashPassword(string password)
         {
             var salt = RandomNumberGenerator.GetBytes(16);
-            return Convert.ToBase64String(salt) + "." + Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password, salt, 100000, HashAlgorithmName.SHA256, 32));
+            return Convert.ToBase64String(salt) + "." + Convert.ToBase64String(Pbkdf2(password, salt));
         }
 
         public bool VerifyPassword(string password, string hashedPassword)
         {
             var parts = hashedPassword.Split('.');
-            return password != null && parts.Length == 2 && CryptographicOperations.FixedTimeEquals(Convert.FromBase64String(parts[1]),
-                Rfc2898DeriveBytes.Pbkdf2(password, Convert.FromBase64String(parts[0]), 100000, HashAlgorithmName.SHA256, 32));
+            return password != null && parts.Length == 2 &&
+                CryptographicOperations.FixedTimeEquals(Convert.FromBase64String(parts[1]), Pbkdf2(password, Convert.FromBase64String(parts[0])));
         }
+
+        private static byte[] Pbkdf2(string password, byte[] salt)
+            => Rfc2898DeriveBytes.Pbkdf2(password, salt, 100000, HashAlgorithmName.SHA256, 32);
     }
 }
