@@ -1,6 +1,6 @@
 namespace BusinessLayer.Common
 {
-    // Names of the stored procedures (PostgreSQL functions, 002_DataLayer/Sql/) the services call.
+    // Names of the stored procedures (PostgreSQL functions, DataLayer/Sql/) the services call.
     public static class StoreProcedures
     {
         public const string MRR_RuleGetMRRReportsList = "MRR_RuleGetMRRReportsList";
