@@ -75,19 +75,13 @@ namespace DataLayer
             var modifiedEntries = ChangeTracker.Entries()
                 .Where(e => e.State == EntityState.Modified)
                 .ToList();
-            var deletedEntries = ChangeTracker.Entries()
-                .Where(e => e.State == EntityState.Deleted)
-                .Select(e => e.Entity)
-                .ToList();
             foreach (var addedEntry in addedEntries)
             {
-                var entity = addedEntry.Entity;
                 LogAddedEntry(addedEntry.Entity);
             }
             foreach (var modifiedEntry in modifiedEntries)
             {
                 var entity = modifiedEntry.Entity;
-                var entityValues = modifiedEntry.OriginalValues;
                 string key = "";
                 long primarykeyValue = 0;
                 foreach (var property in modifiedEntry.OriginalValues.Properties)
@@ -127,19 +121,13 @@ namespace DataLayer
                 .Where(e => e.State == EntityState.Modified)
                 .ToList();
 
-            var deletedEntries = ChangeTracker.Entries()
-                .Where(e => e.State == EntityState.Deleted)
-                .Select(e => e.Entity)
-                .ToList();
             foreach (var addedEntry in addedEntries)
             {
-                var entity = addedEntry.Entity;
                 LogAddedEntry(addedEntry.Entity);
             }
             foreach (var modifiedEntry in modifiedEntries)
             {
                 var entity = modifiedEntry.Entity;
-                var entityValues = modifiedEntry.OriginalValues;
                 string key = "";
                 long primarykeyValue = 0;
                 foreach (var property in modifiedEntry.OriginalValues.Properties)
@@ -205,7 +193,6 @@ namespace DataLayer
                 tuplesToCheck.Add(("MRRCluster", "ClusterName"));
                 tuplesToCheck.Add(("Placeholders", "Text"));
                 var model = new ChangeLog();
-                var dDate = DateTime.Now.ToString("dd-MM-yy");
                 model.TableName = name;
                 model.ChangeLogId = Guid.NewGuid();
                 model.RecordId = Convert.ToInt64(recordId);
