@@ -80,7 +80,7 @@ namespace BusinessLayer.CapexCalculate
 
         public async Task<string> GetCapexSearchedReports(string searchText)
         {
-            var data = await _db.MRRReports.AsNoTracking().Where(r => EF.Functions.Like(r.Title, string.Format("%{0}%", searchText)) && r.ClusterId.Equals(77) && r.IsValid && r.IsActive && r.Status == 1)
+            var data = await _db.MRRReports.AsNoTracking().Where(r => EF.Functions.Like(r.Title, string.Format("%{0}%", searchText)) && r.ClusterId.Equals(77) && r.IsValid && r.IsActive && r.Status == (int)ModelLayer.DatabaseModels.Status.Publish)
                 .OrderByDescending(r => r.CreatedDate)
                 .Select(r => new TextValueBindingModel()
                 {
@@ -104,7 +104,7 @@ namespace BusinessLayer.CapexCalculate
 
         public async Task<string> GetCapexReportByUrl(string reportUrl)
         {
-            var data = await _db.MRRReports.AsNoTracking().Where(r => r.Url == reportUrl && r.ClusterId == 77 && r.IsValid == true && r.IsActive == true && r.Status == 1).Select(r => r.Title).FirstOrDefaultAsync();
+            var data = await _db.MRRReports.AsNoTracking().Where(r => r.Url == reportUrl && r.ClusterId == 77 && r.IsValid == true && r.IsActive == true && r.Status == (int)ModelLayer.DatabaseModels.Status.Publish).Select(r => r.Title).FirstOrDefaultAsync();
             if (!string.IsNullOrEmpty(data))
             {
                 responseData.IsSuccess = true;
@@ -121,7 +121,7 @@ namespace BusinessLayer.CapexCalculate
 
         public async Task<string> GetCapexReportCategory(string reportTitle)
         {
-            var data = await _db.MRRReports.AsNoTracking().Where(r => r.Title.ToLower() == reportTitle.ToLower() && r.ClusterId == 77 && r.IsValid == true && r.IsActive == true && r.Status == 1).Select(r => r.Category.CategoryName).FirstOrDefaultAsync();
+            var data = await _db.MRRReports.AsNoTracking().Where(r => r.Title.ToLower() == reportTitle.ToLower() && r.ClusterId == 77 && r.IsValid == true && r.IsActive == true && r.Status == (int)ModelLayer.DatabaseModels.Status.Publish).Select(r => r.Category.CategoryName).FirstOrDefaultAsync();
             if (!string.IsNullOrEmpty(data))
             {
                 responseData.IsSuccess = true;

@@ -16,9 +16,9 @@ namespace BusinessLayer.MRRReports
         {
             try
             {
-                if (await _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1 && p.IsActive == true))
+                if (await _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == (int)Status.Publish && p.IsActive == true))
                 {
-                    var data = await _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).Where(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1 && p.IsActive == true).OrderByDescending(p => p.PublishedDate).Take(14).Select(p => new MRRReportsListData()
+                    var data = await _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).Where(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == (int)Status.Publish && p.IsActive == true).OrderByDescending(p => p.PublishedDate).Take(14).Select(p => new MRRReportsListData()
                     {
                         ReportId = p.ReportId,
                         Url = p.Url,
@@ -49,9 +49,9 @@ namespace BusinessLayer.MRRReports
             {
                 ReportDataModel reportData = new ReportDataModel();
 
-                if (await _context.MRRReports.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId))
+                if (await _context.MRRReports.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == (int)Status.Publish && p.IsActive == true && p.LanguageId == languageId))
                 {
-                    var resultQuery = _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.Category).Include(p => p.MRRCluster.MRRClusterLicenseMapping).Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == 1 && p.IsActive == true && p.LanguageId == languageId);
+                    var resultQuery = _context.MRRReports.Include(p => p.MRRCluster).Include(p => p.Category).Include(p => p.MRRCluster.MRRClusterLicenseMapping).Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.Status == (int)Status.Publish && p.IsActive == true && p.LanguageId == languageId);
 
                     reportData.TotalReportsCount = resultQuery.Count();
                     reportData.ReportData = await resultQuery.OrderByDescending(p => p.PublishedDate).Skip((PageIndex - 1) * PageSize).Take(PageSize).Select(p => new MRRReportsListData()
@@ -65,9 +65,9 @@ namespace BusinessLayer.MRRReports
                     }).ToListAsync();
                 }
 
-                if (await _context.PressReleases.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.status == 1 && p.IsActive == true && p.LanguageId == languageId))
+                if (await _context.PressReleases.AnyAsync(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.status == (int)ModelLayer.DatabaseModels.Enum.PressReleaseStatus.Published && p.IsActive == true && p.LanguageId == languageId))
                 {
-                    var resultQuery = _context.PressReleases.Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.status == 1 && p.IsActive == true && p.LanguageId == languageId);
+                    var resultQuery = _context.PressReleases.Where(p => p.Title.ToLower().Contains(SearchText.ToLower()) && p.IsValid == true && p.status == (int)ModelLayer.DatabaseModels.Enum.PressReleaseStatus.Published && p.IsActive == true && p.LanguageId == languageId);
 
                     reportData.TotalPressCount = resultQuery.Count();
                     reportData.PressReleaseData = await resultQuery.OrderByDescending(p => p.PublishedDate).Skip((PageIndex - 1) * PageSize).Take(PageSize).Select(p => new PressReleaseListData()

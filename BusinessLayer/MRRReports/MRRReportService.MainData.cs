@@ -32,7 +32,7 @@ namespace BusinessLayer.MRRReports
                 .Where(p => EF.Functions.Like(p.Title.ToLower(), string.Format("%{0}%", txtSearch))
                 && p.IsValid == true
                 && p.IsActive == true
-                && p.Status == 1
+                && p.Status == (int)Status.Publish
                 && p.LanguageId == languageId)
                 .Select(r => new ModelLayer.DatabaseModels.MRRReports {ReportId=r.ReportId,Title=r.Title,Url=r.Url })
                 .Take(25)

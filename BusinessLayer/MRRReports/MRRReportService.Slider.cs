@@ -20,9 +20,9 @@ namespace BusinessLayer.MRRReports
         {
             try
             {
-                if (await _context.MRRReports.Include( p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1))
+                if (await _context.MRRReports.Include( p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).AnyAsync(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == (int)Status.Publish))
                 {
-                    var List = await _context.MRRReports.Include( p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).Where(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == 1).OrderByDescending(p => p.PublishedDate)
+                    var List = await _context.MRRReports.Include( p => p.Category).Include(p => p.MRRCluster).ThenInclude(p => p.MRRClusterLicenseMapping).Where(p => p.CategoryId == CategoryId && p.IsValid == true && p.Status == (int)Status.Publish).OrderByDescending(p => p.PublishedDate)
                      .Select(p => new MRRReportsListData
                      {
                          ReportId = p.ReportId,

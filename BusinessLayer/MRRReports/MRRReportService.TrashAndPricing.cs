@@ -159,7 +159,7 @@ namespace BusinessLayer.MRRReports
                  .FirstOrDefault();
                 var query = _context.MRRReports
                     .Include(p => p.MRRCluster)
-                    .Where(p => p.Status == 1 && p.LanguageId == languageId && p.IsValid
+                    .Where(p => p.Status == (int)Status.Publish && p.LanguageId == languageId && p.IsValid
                                 && p.IsActive && p.MRRCluster.ClusterName == ReportType)
                     .Select(p => new ModelLayer.DatabaseModels.MRRReports
                     {
