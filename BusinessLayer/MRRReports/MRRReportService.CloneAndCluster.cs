@@ -131,7 +131,7 @@ namespace BusinessLayer.MRRReports
                 using var Transaction = _context.Database.BeginTransaction();
                 ModelLayer.DatabaseModels.MRRReports Clone = await _context.MRRReports.FindAsync(ReportId);
                 string cloneUrl = Clone?.Url;
-                URLMapping urlMapping = await _context.URLMapping.Where(p => p.Url == cloneUrl && p.TypeId == ReportId && p.Type == 2).FirstOrDefaultAsync();
+                URLMapping urlMapping = await _context.URLMapping.Where(p => p.Url == cloneUrl && p.TypeId == ReportId && p.Type == (int)URLRedirectTypeEnum.MRRReports).FirstOrDefaultAsync();
                 Language language = await _context.Languages.Where(p => p.LanguageID == LanguageId).FirstOrDefaultAsync();
                 if (Clone != null)
                 {
@@ -176,7 +176,7 @@ namespace BusinessLayer.MRRReports
                         urlMapping ??= new URLMapping();
                         urlMapping.URLMappingId = 0;
                         urlMapping.TypeId = Clone.ReportId;
-                        urlMapping.Type = 2;
+                        urlMapping.Type = (int)URLRedirectTypeEnum.MRRReports;
                         urlMapping.Url = Clone.Url;
                         _context.Add(urlMapping);
                         if (Convert.ToBoolean(_context.SaveChanges()))
@@ -280,19 +280,19 @@ namespace BusinessLayer.MRRReports
                 }
                 else if (model == null)
                 {
-                    var response = new ReportSegmentationDataMapping();
-                    response.ReportId = ReportId;
-                    response.SegmentDataTypeId = SegmentationSelectId;
-                    response.Type = SegmentationType;
-                    response.CreatedBy = LoginUserId;
-                    response.CreatedDate = DateTime.UtcNow;
-                    response.ModifiedBy = LoginUserId;
-                    response.ModifiedDate = DateTime.UtcNow;
-                    _context.Add(response);
+                    var newMapping = new ReportSegmentationDataMapping();
+                    newMapping.ReportId = ReportId;
+                    newMapping.SegmentDataTypeId = SegmentationSelectId;
+                    newMapping.Type = SegmentationType;
+                    newMapping.CreatedBy = LoginUserId;
+                    newMapping.CreatedDate = DateTime.UtcNow;
+                    newMapping.ModifiedBy = LoginUserId;
+                    newMapping.ModifiedDate = DateTime.UtcNow;
+                    _context.Add(newMapping);
                     if (Convert.ToBoolean(_context.SaveChanges()))
                     {
                         ResponseMessage.IsSuccess = true;
-                        ResponseMessage.Data = JsonConvert.SerializeObject(response);
+                        ResponseMessage.Data = JsonConvert.SerializeObject(newMapping);
                         ResponseMessage.SuccessMessage = Messages.DataAdded.Replace("@Type", "Report Segmentation Data Mapping");
                     }
                     else

@@ -11,7 +11,7 @@ using UtilityLayer.StaticMessages;
 
 namespace BusinessLayer.MRRReports
 {
-    // The IMRRReports members whose body is written under another name, and those written nowhere else.
+    // The IMRRReports members that hand on to another method of the service, and the list, report-data, SEO and placeholder members.
     public partial class MRRReportService : IMRRReports
     {
         public Task<Tuple<string, int>> GetReportListData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir, long CategoryId)

@@ -159,7 +159,7 @@ namespace BusinessLayer.MRRReports
                 else
                 {
                     ModelLayer.DatabaseModels.MRRReports delete = await _context.MRRReports.FindAsync(Id);
-                    var URL = await _context.URLMapping.Where(p => p.TypeId == Id && p.Type == 2).ToListAsync();
+                    var URL = await _context.URLMapping.Where(p => p.TypeId == Id && p.Type == (int)URLRedirectTypeEnum.MRRReports).ToListAsync();
                     if (delete != null)
                     {
                         delete.IsValid = false;
@@ -245,8 +245,8 @@ namespace BusinessLayer.MRRReports
                 else
                 {
                     ModelLayer.DatabaseModels.MRRReports restore = await _context.MRRReports.Where(p => p.ReportId == Id).FirstOrDefaultAsync();
-                    var URL = await _context.URLMapping.Where(p => p.TypeId == Id && p.Type == 2).AnyAsync();
-                    if (URL)
+                    var urlExists = await _context.URLMapping.Where(p => p.TypeId == Id && p.Type == (int)URLRedirectTypeEnum.MRRReports).AnyAsync();
+                    if (urlExists)
                     {
                         ResponseMessage.IsSuccess = false;
                         ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Report Url");

@@ -29,16 +29,16 @@ namespace BusinessLayer.MRRReports
             {
                 if (await _context.MRRReports.AnyAsync(p => p.IsValid == true))
                 {                    
-                    int ReportStatus = 1;
-                    bool flag = false;
+                    int ReportStatus = (int)Status.Publish;
+                    bool includesClusterFilter = false;
                     List<int> clusterList = new List<int>();
                     if (SelectedClusters != "0" && !string.IsNullOrEmpty(SelectedClusters))
                     {
                         clusterList = JsonConvert.DeserializeObject<List<int>>(SelectedClusters);
-                        flag = true;
+                        includesClusterFilter = true;
                     }
 
-                    if (flag)
+                    if (includesClusterFilter)
                     {
                         List<string> data = await _context.MRRReports.AsNoTracking().Where(p => p.IsValid == true &&
                        (ReportStatus == 0 || p.Status == ReportStatus)

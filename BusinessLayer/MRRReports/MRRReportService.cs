@@ -23,13 +23,13 @@ namespace BusinessLayer.MRRReports
             unitOfWork = UnitOfWork;
         }
 
-        public async Task<string> Add(ModelLayer.DatabaseModels.MRRReports cybeDorReports, string CategoryIdMapping, long LoginUserId)
+        public async Task<string> Add(ModelLayer.DatabaseModels.MRRReports mRRReports, string CategoryIdMapping, long LoginUserId)
         {
             try
             {
-                if (await _context.MRRReports.AnyAsync(p => p.Title == cybeDorReports.Title && p.IsValid == true))
+                if (await _context.MRRReports.AnyAsync(p => p.Title == mRRReports.Title && p.IsValid == true))
                 {
-                    if (await _context.MRRReports.AnyAsync(p => p.Title == cybeDorReports.Title && p.IsValid == true && p.Status == (int)MRRReportStatusEnum.Draft))
+                    if (await _context.MRRReports.AnyAsync(p => p.Title == mRRReports.Title && p.IsValid == true && p.Status == (int)MRRReportStatusEnum.Draft))
                     {
                         ResponseMessage.IsSuccess = false;
                         ResponseMessage.ErrorMessage= Messages.CustomMessage.Replace("@Type", "Report Already Exists in Draft");
@@ -37,12 +37,12 @@ namespace BusinessLayer.MRRReports
                     else
                     {
                         ResponseMessage.IsSuccess = false;
-                        ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", cybeDorReports.Title);
+                        ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", mRRReports.Title);
                     }
                 }
-                else if (await _context.MRRReports.AnyAsync(p => p.Url == cybeDorReports.Url && p.IsValid == true))
+                else if (await _context.MRRReports.AnyAsync(p => p.Url == mRRReports.Url && p.IsValid == true))
                 {
-                    if (await _context.MRRReports.AnyAsync(p => p.Url == cybeDorReports.Url && p.IsValid == true && p.Status == (int)MRRReportStatusEnum.Draft))
+                    if (await _context.MRRReports.AnyAsync(p => p.Url == mRRReports.Url && p.IsValid == true && p.Status == (int)MRRReportStatusEnum.Draft))
                     {
                         ResponseMessage.IsSuccess = false;
                         ResponseMessage.ErrorMessage = Messages.CustomMessage.Replace("@Type", "Report Already Exists in Draft");
@@ -50,46 +50,46 @@ namespace BusinessLayer.MRRReports
                     else
                     {
                         ResponseMessage.IsSuccess = false;
-                        ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", cybeDorReports.Url);
+                        ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", mRRReports.Url);
                     }
                     
                 }
-                else if (await _context.URLMapping.AnyAsync(p => p.Url == cybeDorReports.Url && p.Type == (int)URLRedirectTypeEnum.MRRReports))
+                else if (await _context.URLMapping.AnyAsync(p => p.Url == mRRReports.Url && p.Type == (int)URLRedirectTypeEnum.MRRReports))
                 {
                     ResponseMessage.IsSuccess = false;
-                    ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", cybeDorReports.Url);
+                    ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", mRRReports.Url);
                 }
                 else
                 {
                     if (await _context.MRRCluster.AnyAsync(p => p.IsDefault == true && p.IsActive == true && p.IsValid == true))
                     {
-                        cybeDorReports.ClusterId = _context.MRRCluster.Where(p => p.IsDefault == true && p.IsActive == true && p.IsValid == true).FirstOrDefault().ClusterId;
+                        mRRReports.ClusterId = _context.MRRCluster.Where(p => p.IsDefault == true && p.IsActive == true && p.IsValid == true).FirstOrDefault().ClusterId;
                     }
                     using (var Transaction = await _context.Database.BeginTransactionAsync())
                     {
-                        cybeDorReports.CreatedBy = LoginUserId;
-                        cybeDorReports.ModifiedBy = LoginUserId;
-                        cybeDorReports.CreatedDate = DateTime.UtcNow;
+                        mRRReports.CreatedBy = LoginUserId;
+                        mRRReports.ModifiedBy = LoginUserId;
+                        mRRReports.CreatedDate = DateTime.UtcNow;
                         var Placeholder = JsonConvert.SerializeObject(await _context.Placeholders.Where(p => p.IsValid == true).ToListAsync());
-                        cybeDorReports.Title = cybeDorReports.PlaceholderTitle.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.ShortTitle = cybeDorReports.PlaceholderShortTitle.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.MetaTitle = cybeDorReports.PlaceholderMetaTitle.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.ShortDescription = cybeDorReports.PlaceholderShortDescription.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.MetaKeywords = cybeDorReports.PlaceholderMetaKeywords.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.MetaDescription = cybeDorReports.PlaceholderMetaDescription.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.Description = cybeDorReports.PlaceholderDescription.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.TableOfContent = cybeDorReports.PlaceholderTableOfContent.ReplacePlaceHoldersFields(Placeholder);
-                        await _context.AddAsync(cybeDorReports);
+                        mRRReports.Title = mRRReports.PlaceholderTitle.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.ShortTitle = mRRReports.PlaceholderShortTitle.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.MetaTitle = mRRReports.PlaceholderMetaTitle.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.ShortDescription = mRRReports.PlaceholderShortDescription.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.MetaKeywords = mRRReports.PlaceholderMetaKeywords.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.MetaDescription = mRRReports.PlaceholderMetaDescription.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.Description = mRRReports.PlaceholderDescription.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.TableOfContent = mRRReports.PlaceholderTableOfContent.ReplacePlaceHoldersFields(Placeholder);
+                        await _context.AddAsync(mRRReports);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {
-                            if (!string.IsNullOrEmpty(cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds))
+                            if (!string.IsNullOrEmpty(mRRReports.MRRReportDataAvailabilitySelectionFieldIds))
                             {
                                 List<ReportResearchDataTypeMapping> reportResearchDataTypeMappings = new List<ReportResearchDataTypeMapping>();
-                                foreach (var item in cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds.Split(","))
+                                foreach (var item in mRRReports.MRRReportDataAvailabilitySelectionFieldIds.Split(","))
                                 {
                                     ReportResearchDataTypeMapping reportResearchDataTypeMapping = new ReportResearchDataTypeMapping()
                                     {
-                                        ReportId = cybeDorReports.ReportId,
+                                        ReportId = mRRReports.ReportId,
                                         ResearchDataTypeId = Convert.ToInt64(item)
                                     };
                                     reportResearchDataTypeMappings.Add(reportResearchDataTypeMapping);
@@ -99,16 +99,16 @@ namespace BusinessLayer.MRRReports
                             }
                             ReportPlaceholderLogs reportPlaceholderLogs = new ReportPlaceholderLogs()
                             {
-                                ReportId = cybeDorReports.ReportId,
+                                ReportId = mRRReports.ReportId,
                                 UpdateBy = LoginUserId,
                                 UpdatedDate = DateTime.UtcNow
                             };
                             _context.Add(reportPlaceholderLogs);
                             URLMapping url = new URLMapping()
                             {
-                                TypeId = cybeDorReports.ReportId,
+                                TypeId = mRRReports.ReportId,
                                 Type = (int)URLRedirectTypeEnum.MRRReports,
-                                Url = cybeDorReports.Url
+                                Url = mRRReports.Url
                             };
                             _context.Add(url);
                             if (Convert.ToBoolean(await _context.SaveChangesAsync()))
@@ -116,9 +116,9 @@ namespace BusinessLayer.MRRReports
                                 await Transaction.CommitAsync();
                                 ResponseMessage.IsSuccess = true;
                                 ResponseMessage.IsRedirect = true;
-                                ResponseMessage.Data = JsonConvert.SerializeObject(cybeDorReports, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
+                                ResponseMessage.Data = JsonConvert.SerializeObject(mRRReports, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
                                 ResponseMessage.SuccessMessage =Messages.DataAdded.Replace("@Type", "CYBEDOR Report"); 
-                                ResponseMessage.Url = "/mrrreports/managesegment/" + cybeDorReports.ReportId;
+                                ResponseMessage.Url = "/mrrreports/managesegment/" + mRRReports.ReportId;
                                 return JsonConvert.SerializeObject(ResponseMessage);
                             }
                             else
@@ -153,7 +153,7 @@ namespace BusinessLayer.MRRReports
             try
             {
                 var result = _context.MRRGraphs.Where(p => p.MRRReportId == ReportId && p.MRRGraphTypeId == TypeId && p.IsValid == true).FirstOrDefault();
-                MRRGraphs cybedorGraph;
+                MRRGraphs graph;
                 if (result != null)
                 {
                     result.GraphTitle = GraphTitle;
@@ -181,11 +181,11 @@ namespace BusinessLayer.MRRReports
                     };
                     await _context.AddAsync(obj);
                 }
-                cybedorGraph = _context.MRRGraphs.Include(r=>r.MRRReports).Where(r=>r.MRRReports.ReportId==ReportId && r.MRRGraphTypeId == TypeId && r.IsValid == true).FirstOrDefault();
-                if (result != null && cybedorGraph != null)
+                graph = _context.MRRGraphs.Include(r=>r.MRRReports).Where(r=>r.MRRReports.ReportId==ReportId && r.MRRGraphTypeId == TypeId && r.IsValid == true).FirstOrDefault();
+                if (result != null && graph != null)
                 {
-                    _context.Entry(cybedorGraph).CurrentValues.SetValues(result);
-                    _context.Update(cybedorGraph);
+                    _context.Entry(graph).CurrentValues.SetValues(result);
+                    _context.Update(graph);
                 }
                 if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                 {
@@ -204,54 +204,54 @@ namespace BusinessLayer.MRRReports
             }
             return JsonConvert.SerializeObject(ResponseMessage);
         }
-        public async Task<string> Update(ModelLayer.DatabaseModels.MRRReports cybeDorReports, string CategoryIdMapping, long LoginUserId)
+        public async Task<string> Update(ModelLayer.DatabaseModels.MRRReports mRRReports, string CategoryIdMapping, long LoginUserId)
         {
             var Transaction = await _context.Database.BeginTransactionAsync();
             try
             {
-                if (await _context.MRRReports.AnyAsync(p => p.ReportId == cybeDorReports.ReportId))
+                if (await _context.MRRReports.AnyAsync(p => p.ReportId == mRRReports.ReportId))
                 {
-                    cybeDorReports.ModifiedBy = LoginUserId;
-                    cybeDorReports.ModifiedDate = DateTime.UtcNow;
-                    cybeDorReports.Category = null;
+                    mRRReports.ModifiedBy = LoginUserId;
+                    mRRReports.ModifiedDate = DateTime.UtcNow;
+                    mRRReports.Category = null;
                     var Placeholder = JsonConvert.SerializeObject(await _context.Placeholders.Where(p => p.IsValid == true).ToListAsync());
-                    if (cybeDorReports.Language.LanguageCode.ToLower() == "en")
+                    if (mRRReports.Language.LanguageCode.ToLower() == "en")
                     {
-                        cybeDorReports.Title = cybeDorReports.PlaceholderTitle.ReplacePlaceHoldersFields(Placeholder);
-                        if (!string.IsNullOrEmpty(cybeDorReports.PlaceholderShortTitle))
+                        mRRReports.Title = mRRReports.PlaceholderTitle.ReplacePlaceHoldersFields(Placeholder);
+                        if (!string.IsNullOrEmpty(mRRReports.PlaceholderShortTitle))
                         {
-                            cybeDorReports.ShortTitle = cybeDorReports.PlaceholderShortTitle.ReplacePlaceHoldersFields(Placeholder);
+                            mRRReports.ShortTitle = mRRReports.PlaceholderShortTitle.ReplacePlaceHoldersFields(Placeholder);
                         }
-                        cybeDorReports.MetaTitle = cybeDorReports.PlaceholderMetaTitle.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.ShortDescription = cybeDorReports.PlaceholderShortDescription.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.MetaKeywords = cybeDorReports.PlaceholderMetaKeywords.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.MetaDescription = cybeDorReports.PlaceholderMetaDescription.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.Description = cybeDorReports.PlaceholderDescription.ReplacePlaceHoldersFields(Placeholder);
-                        cybeDorReports.TableOfContent = cybeDorReports.PlaceholderTableOfContent.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.MetaTitle = mRRReports.PlaceholderMetaTitle.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.ShortDescription = mRRReports.PlaceholderShortDescription.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.MetaKeywords = mRRReports.PlaceholderMetaKeywords.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.MetaDescription = mRRReports.PlaceholderMetaDescription.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.Description = mRRReports.PlaceholderDescription.ReplacePlaceHoldersFields(Placeholder);
+                        mRRReports.TableOfContent = mRRReports.PlaceholderTableOfContent.ReplacePlaceHoldersFields(Placeholder);
                     }
                     else
                     {
-                        cybeDorReports.Title = cybeDorReports.PlaceholderTitle;
-                        if (!string.IsNullOrEmpty(cybeDorReports.PlaceholderShortTitle))
+                        mRRReports.Title = mRRReports.PlaceholderTitle;
+                        if (!string.IsNullOrEmpty(mRRReports.PlaceholderShortTitle))
                         {
-                            cybeDorReports.ShortTitle = cybeDorReports.PlaceholderShortTitle;
+                            mRRReports.ShortTitle = mRRReports.PlaceholderShortTitle;
                         }
-                        cybeDorReports.MetaTitle = cybeDorReports.PlaceholderMetaTitle;
-                        cybeDorReports.ShortDescription = cybeDorReports.PlaceholderShortDescription;
-                        cybeDorReports.MetaKeywords = cybeDorReports.PlaceholderMetaKeywords;
-                        cybeDorReports.MetaDescription = cybeDorReports.PlaceholderMetaDescription;
-                        cybeDorReports.Description = cybeDorReports.PlaceholderDescription;
-                        cybeDorReports.TableOfContent = cybeDorReports.PlaceholderTableOfContent;
+                        mRRReports.MetaTitle = mRRReports.PlaceholderMetaTitle;
+                        mRRReports.ShortDescription = mRRReports.PlaceholderShortDescription;
+                        mRRReports.MetaKeywords = mRRReports.PlaceholderMetaKeywords;
+                        mRRReports.MetaDescription = mRRReports.PlaceholderMetaDescription;
+                        mRRReports.Description = mRRReports.PlaceholderDescription;
+                        mRRReports.TableOfContent = mRRReports.PlaceholderTableOfContent;
                     }
-                    _context.Entry(cybeDorReports).State = EntityState.Detached; 
-                    var data = await _context.MRRReports.FindAsync(cybeDorReports.ReportId);
+                    _context.Entry(mRRReports).State = EntityState.Detached; 
+                    var data = await _context.MRRReports.FindAsync(mRRReports.ReportId);
                     data.ModifiedBy = LoginUserId;
                     data.ModifiedDate = DateTime.UtcNow;
-                    _context.Entry(data).CurrentValues.SetValues(cybeDorReports);
+                    _context.Entry(data).CurrentValues.SetValues(mRRReports);
                    _context.Update(data);
-                    if (cybeDorReports.Language.LanguageCode.ToLower() == "en")
+                    if (mRRReports.Language.LanguageCode.ToLower() == "en")
                     {
-                     var reportPlaceholderLogs=   _context.ReportPlaceholderLogs.Where(p => p.ReportId == cybeDorReports.ReportId).FirstOrDefault();
+                     var reportPlaceholderLogs=   _context.ReportPlaceholderLogs.Where(p => p.ReportId == mRRReports.ReportId).FirstOrDefault();
                         if(reportPlaceholderLogs!=null)
                         {
                             reportPlaceholderLogs.UpdateBy = LoginUserId;
@@ -259,19 +259,19 @@ namespace BusinessLayer.MRRReports
                             _context.Update(reportPlaceholderLogs);
                         }
                     }
-                    List<ReportResearchDataTypeMapping> get = _context.ReportResearchDataTypeMapping.Where(p => p.ReportId == cybeDorReports.ReportId && p.IsValid == true).ToList();
-                    if (get.Count > 0)
+                    List<ReportResearchDataTypeMapping> existingMappings = _context.ReportResearchDataTypeMapping.Where(p => p.ReportId == mRRReports.ReportId && p.IsValid == true).ToList();
+                    if (existingMappings.Count > 0)
                     {
-                        _context.RemoveRange(get);
+                        _context.RemoveRange(existingMappings);
                     }
-                    if (!string.IsNullOrEmpty(cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds))
+                    if (!string.IsNullOrEmpty(mRRReports.MRRReportDataAvailabilitySelectionFieldIds))
                     {
                         List<ReportResearchDataTypeMapping> reportResearchDataTypeMappings = new List<ReportResearchDataTypeMapping>();
-                        foreach (var item in cybeDorReports.MRRReportDataAvailabilitySelectionFieldIds.Split(","))
+                        foreach (var item in mRRReports.MRRReportDataAvailabilitySelectionFieldIds.Split(","))
                         {
                             ReportResearchDataTypeMapping reportResearchDataTypeMapping = new ReportResearchDataTypeMapping()
                             {
-                                ReportId = cybeDorReports.ReportId,
+                                ReportId = mRRReports.ReportId,
                                 ResearchDataTypeId = Convert.ToInt64(item)
                             };
                             reportResearchDataTypeMappings.Add(reportResearchDataTypeMapping);
@@ -279,10 +279,10 @@ namespace BusinessLayer.MRRReports
                         _context.AddRange(reportResearchDataTypeMappings);
                         
                     }
-                    var row = _context.URLMapping.Where(p => p.TypeId == cybeDorReports.ReportId && p.Type == (int)URLRedirectTypeEnum.MRRReports).FirstOrDefault();
+                    var row = _context.URLMapping.Where(p => p.TypeId == mRRReports.ReportId && p.Type == (int)URLRedirectTypeEnum.MRRReports).FirstOrDefault();
                     if (row != null)
                     {
-                        row.Url = cybeDorReports.Url;
+                        row.Url = mRRReports.Url;
                         row.Type = (int)URLRedirectTypeEnum.MRRReports;
                         row.ModifiedBy = LoginUserId;
                         _context.Update(row);
@@ -292,7 +292,7 @@ namespace BusinessLayer.MRRReports
                         await Transaction.CommitAsync();
                         ResponseMessage.IsSuccess = true;
                         ResponseMessage.SuccessMessage = Messages.DataAdded.Replace("@Type", "CYBEDOR Report");
-                        ResponseMessage.Data = JsonConvert.SerializeObject(cybeDorReports, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
+                        ResponseMessage.Data = JsonConvert.SerializeObject(mRRReports, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
                     }
                     else
                     {
