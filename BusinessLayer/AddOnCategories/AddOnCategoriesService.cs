@@ -223,7 +223,6 @@ namespace BusinessLayer.AddOnCategories
 					SearchText = string.Empty;
 				}
 				int TotalCount = 0;
-				List<AddOnCategories> response = new List<AddOnCategories>();
 				bool hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null";
 				TotalCount = await _context.AddOnCategories.Where(p => p.AddOnCategoryTitle.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.AddOnCategoryTitle.ToLower()) && p.IsValid == true).CountAsync();
 				var json = (await _context.AddOnCategories.Where(p => p.IsValid == true && p.AddOnCategoryTitle.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.AddOnCategoryTitle.ToLower())).AsQueryable().OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling();

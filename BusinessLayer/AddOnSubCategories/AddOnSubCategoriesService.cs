@@ -304,7 +304,6 @@ namespace BusinessLayer.AddOnSubCategories
                     SearchText = string.Empty;
                 }
                 int TotalCount = 0;
-                List<AddOnSubCategories> response = new List<AddOnSubCategories>();
                 bool hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null";
                 TotalCount = await _context.AddOnSubCategories.Include(x => x.AddOnCategories).Where(p => p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) && p.IsValid == true).CountAsync();
                 var json = (await _context.AddOnSubCategories.Include(x => x.AddOnCategories).Where(p => p.IsValid == true && p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower())).AsQueryable().OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling();

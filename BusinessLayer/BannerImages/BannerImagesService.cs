@@ -194,16 +194,16 @@ namespace BusinessLayer.BannerImages
                     SearchText = string.Empty;
                 }
                 int TotalCount = 0;
-                List<ModelLayer.DatabaseModels.BannerImages> getallbustypes = new List<ModelLayer.DatabaseModels.BannerImages>();
+                List<ModelLayer.DatabaseModels.BannerImages> bannerImages = new List<ModelLayer.DatabaseModels.BannerImages>();
 
                 bool hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null";
                 TotalCount = await _context.BannerImages.Where(p => p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) && p.IsValid == true).CountAsync();
 
-                getallbustypes = await _context.BannerImages.Where(p => p.IsValid == true &&
+                bannerImages = await _context.BannerImages.Where(p => p.IsValid == true &&
                 p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower())).
                     AsQueryable().OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync();
 
-                var SerializedData = getallbustypes.SerializeObjectWithLoopHandling();
+                var SerializedData = bannerImages.SerializeObjectWithLoopHandling();
                 return new Tuple<string, int>(SerializedData, TotalCount);
             }
             catch (Exception)

@@ -113,19 +113,19 @@ namespace BusinessLayer.Blogs
                 else
                 {
                     #region Delte Blog
-                    var Cateories = await _context.Blogs.FindAsync(BlogId);
+                    var blog = await _context.Blogs.FindAsync(BlogId);
                     var url = await _context.URLMapping.Where(p => p.TypeId == BlogId && p.Type == 1).ToListAsync();
-                    if (Cateories != null)
+                    if (blog != null)
                     {
-                        Cateories.IsValid = false;
-                        Cateories.ModifiedBy = LoginUserId;
-                        Cateories.ModifiedDate = DateTime.UtcNow;
-                        _context.Blogs.Update(Cateories);
+                        blog.IsValid = false;
+                        blog.ModifiedBy = LoginUserId;
+                        blog.ModifiedDate = DateTime.UtcNow;
+                        _context.Blogs.Update(blog);
                         _context.RemoveRange(url);                        
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {
                             ResponseMessage.IsSuccess = true;
-                            ResponseMessage.Data = JsonConvert.SerializeObject(Cateories);
+                            ResponseMessage.Data = JsonConvert.SerializeObject(blog);
                             ResponseMessage.SuccessMessage = Messages.DataDeleted.Replace("@Type", "Blog");
                         }
                         else

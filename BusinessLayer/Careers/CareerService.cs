@@ -34,18 +34,18 @@ namespace BusinessLayer.Careers
             }
             else
             {
-                Career District = new Career
+                Career career = new Career
                 {
                     Name = Name,
                     Location = Location,
                     Description= Description                 
                 };
 
-                District.CreatedBy = LoginUserId;
-                District.ModifiedBy = LoginUserId;
-                District.CreatedDate = DateTime.UtcNow;
+                career.CreatedBy = LoginUserId;
+                career.ModifiedBy = LoginUserId;
+                career.CreatedDate = DateTime.UtcNow;
 
-                await _context.AddAsync(District);
+                await _context.AddAsync(career);
 
                 if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                 {

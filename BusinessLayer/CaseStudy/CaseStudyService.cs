@@ -242,7 +242,6 @@ namespace BusinessLayer.CaseStudy
                     SearchText = string.Empty;
                 }
                 var TotalCount = 0;
-                List<ModelLayer.DatabaseModels.CaseStudy> caseStudy = new List<ModelLayer.DatabaseModels.CaseStudy>();
                 var hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null" ? true : false;
                 TotalCount = await _context.CaseStudy.Where(p => p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) && p.IsValid == true).CountAsync();
                 return new Tuple<string, int>((await _context.CaseStudy.Where(p => p.IsValid == true && p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()))
@@ -309,7 +308,6 @@ namespace BusinessLayer.CaseStudy
                     SearchText = string.Empty;
                 }
                 var TotalCount = 0;
-                List<ModelLayer.DatabaseModels.CaseStudy> caseStudies = new List<ModelLayer.DatabaseModels.CaseStudy>();
                 var hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null" ? true : false;
                 TotalCount = await _context.CaseStudy.Where(p => p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) && p.IsValid == true).CountAsync();
                 return new Tuple<string, int>((await _context.CaseStudy.Where(p => p.IsValid == true && p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()))

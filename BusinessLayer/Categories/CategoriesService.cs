@@ -51,11 +51,11 @@ namespace BusinessLayer.Categories
             return JsonConvert.SerializeObject(ResponseMessage);
         }
 
-        public string UpdateCategory(Category category, long LoginCategoryID)
+        public string UpdateCategory(Category category, long LoginUserID)
         {
             if (_context.Categories.Any(p => p.CategoryId == category.CategoryId))
             {
-                category.ModifiedBy = LoginCategoryID;
+                category.ModifiedBy = LoginUserID;
                 category.ModifiedDate = DateTime.UtcNow;
                 _context.Entry(category).State = Microsoft.EntityFrameworkCore.EntityState.Detached;
                 _context.Update(category);
@@ -128,7 +128,7 @@ namespace BusinessLayer.Categories
             return JsonConvert.SerializeObject(ResponseMessage);
         }
 
-        public string DeleteCategory(long LoginCategoryId, long CategoryId)
+        public string DeleteCategory(long LoginUserID, long CategoryId)
         {
             if (!_context.Categories.Any(p => p.CategoryId == CategoryId))
             {
@@ -142,7 +142,7 @@ namespace BusinessLayer.Categories
                 if (category != null)
                 {
                     category.IsValid = false;
-                    category.ModifiedBy = LoginCategoryId;
+                    category.ModifiedBy = LoginUserID;
                     category.ModifiedDate = DateTime.UtcNow;
                     _context.Update(category);
 
@@ -188,12 +188,12 @@ namespace BusinessLayer.Categories
             var insightList = _context.Insights.Include(p => p.Category).Where(p => p.IsActive && p.IsValid).ToList();
             if (insightList.Count > 0)
             {
-                var category = (from p in insightList select p.Category).Distinct().ToList();
-                foreach (var category2 in category)
+                var categories = (from p in insightList select p.Category).Distinct().ToList();
+                foreach (var category in categories)
                 {
                     TextValueBindingModel textValueBindingModel = new TextValueBindingModel();
-                    textValueBindingModel.Text = category2.CategoryName;
-                    textValueBindingModel.Value = category2.CategoryId;
+                    textValueBindingModel.Text = category.CategoryName;
+                    textValueBindingModel.Value = category.CategoryId;
                     categoryList.Add(textValueBindingModel);
                 }
                 this.ResponseMessage.IsSuccess = true;
@@ -239,10 +239,8 @@ namespace BusinessLayer.Categories
                 var Data = await category.ToListAsync();
 
                 DataList.AddRange(Data);
-                var returnObject = DataList;
 
-
-                return new Tuple<string, int>(returnObject.SerializeObjectWithLoopHandling(),
+                return new Tuple<string, int>(DataList.SerializeObjectWithLoopHandling(),
                                               TotalCount);
             }
             catch (Exception)
@@ -253,12 +251,12 @@ namespace BusinessLayer.Categories
 
         public async Task<string> IndustriesList()
         {
-            var Category = await _context.Categories.Where(p => p.IsVisibleOnWebsite == true && p.IsActive == true && p.IsValid == true && p.ParentCategory == 0).ToListAsync();
+            var industries = await _context.Categories.Where(p => p.IsVisibleOnWebsite == true && p.IsActive == true && p.IsValid == true && p.ParentCategory == 0).ToListAsync();
 
-            if (Category.Count > 0)
+            if (industries.Count > 0)
             {
                 this.ResponseMessage.IsSuccess = true;
-                this.ResponseMessage.Data = Category.SerializeObjectWithLoopHandling();
+                this.ResponseMessage.Data = industries.SerializeObjectWithLoopHandling();
 
             }
             else
@@ -280,16 +278,16 @@ namespace BusinessLayer.Categories
                     {
                         if (FileData.Item1.ToLower() == "categoryicon")
                         {
-                            category.CategoryIcon = ((string)FileData.Item2).ToLower();
+                            category.CategoryIcon = FileData.Item2.ToLower();
 
                         }
                         else if (FileData.Item1.ToLower() == "categoryimage")
                         {
-                            category.CategoryImage = ((string)FileData.Item2).ToLower();
+                            category.CategoryImage = FileData.Item2.ToLower();
                         }
                         else
                         {
-                            category.CardImage = ((string)FileData.Item2).ToLower();
+                            category.CardImage = FileData.Item2.ToLower();
 
                         }
                     }
@@ -329,10 +327,10 @@ namespace BusinessLayer.Categories
                 List<CategoryClientMappings> categoryClient = new List<CategoryClientMappings>();
                 categoryClient = await _context.CategoryClientMappings.Include(p => p.Clients).Where(p => p.CategoryId == CategoryId).OrderBy(p => p.Clients.Name).ToListAsync();
 
-                var ckb = await _context.Clients.Where(p => p.IsValid == true).ToListAsync();
-                if (ckb.Count > 0)
+                var clients = await _context.Clients.Where(p => p.IsValid == true).ToListAsync();
+                if (clients.Count > 0)
                 {
-                    foreach (var item in ckb)
+                    foreach (var item in clients)
                     {
                         textValueWithSelectedBindingValue.Add(new TextValueWithSelectedBindingValue
                         {

@@ -59,12 +59,12 @@ namespace BusinessLayer.Clients
 
         public async Task<string> GetDataById(long ClientID)
         {
-            ModelLayer.DatabaseModels.Clients db = await _context.Clients.Where(p => p.ClientID == ClientID).AsNoTracking().FirstOrDefaultAsync();
+            ModelLayer.DatabaseModels.Clients client = await _context.Clients.Where(p => p.ClientID == ClientID).AsNoTracking().FirstOrDefaultAsync();
 
-            if (db != null)
+            if (client != null)
             {
                 ResponseMessage.IsSuccess = true;
-                ResponseMessage.Data = JsonConvert.SerializeObject(db);
+                ResponseMessage.Data = JsonConvert.SerializeObject(client);
             }
             else
             {

@@ -212,8 +212,7 @@ namespace BusinessLayer.Faqs
         {
             try
             {
-                DbSet<ModelLayer.DatabaseModels.Faqs> db = _context.Faqs;
-                if (await db.AnyAsync(p => p.PCRFaqId == faqs.PCRFaqId))
+                if (await _context.Faqs.AnyAsync(p => p.PCRFaqId == faqs.PCRFaqId))
                 {
                     faqs.ModifiedBy = LoginUserId;
                     faqs.ModifiedDate = DateTime.UtcNow;

@@ -19,7 +19,7 @@ namespace BusinessLayer.Insights
         Task<string> Update(ModelLayer.DatabaseModels.Insights Insights, long LoginUserId);
         Task<Tuple<string, int>> GetInsightsData(string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir);
         Task<Tuple<string,int>> GetInsightsDataByCategoryId(long CategoryId, string SearchText, int PageNumber, int PageSize, string OrderBy, string OrderDir);
-        Task<string> GetInsightsDataById(long BlogID);
+        Task<string> GetInsightsDataById(long InsightId);
         Task<string> GetInsightDataByUrl(string Url);
         Task<string> GetInsightPastList(long currentItemId, long CategoryId, DateTime currentItemCreatedDate);
         Task<string> GetOurClientList();

@@ -172,9 +172,9 @@ namespace BusinessLayer.Insights
             return new Tuple<string, int>((await query.OrderBy(OrderBy, OrderDir).Skip((PageNumber - 1) * PageSize).Take(PageSize).ToListAsync()).SerializeObjectWithLoopHandling(), TotalCount);
         }
 
-        public async Task<string> GetInsightsDataById(long BlogID)
+        public async Task<string> GetInsightsDataById(long InsightId)
         {
-            var data = await _context.Insights.AsNoTracking().Include(p => p.Category).Where(p => p.InsightID == BlogID && p.IsValid == true).FirstOrDefaultAsync();
+            var data = await _context.Insights.AsNoTracking().Include(p => p.Category).Where(p => p.InsightID == InsightId && p.IsValid == true).FirstOrDefaultAsync();
             return Found(data);
         }
 

@@ -130,12 +130,12 @@ namespace BusinessLayer.Login
         /// <returns></returns>
         public string GetAllUserList()
         {
-            List<Registration> user = _context.Registrations.Where(p => p.IsValid == true && p.UserType != 1).ToList();
+            List<Registration> users = _context.Registrations.Where(p => p.IsValid == true && p.UserType != 1).ToList();
 
-            if (user != null)
+            if (users != null)
             {
                 ResponseMessage.IsSuccess = true;
-                ResponseMessage.Data = JsonConvert.SerializeObject(user);
+                ResponseMessage.Data = JsonConvert.SerializeObject(users);
             }
             else
             {
@@ -165,8 +165,7 @@ namespace BusinessLayer.Login
                 {
                     using var Trasaction = _context.Database.BeginTransaction();
 
-                    var Password = _Encrypt.HashPassword(registration.Password);
-                    registration.Password = Password;
+                    registration.Password = _Encrypt.HashPassword(registration.Password);
                     registration.CreatedBy = RegistrationID;
                     registration.ModifiedBy = RegistrationID;
                     await _context.AddAsync(registration);

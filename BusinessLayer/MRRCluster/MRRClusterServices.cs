@@ -40,18 +40,17 @@ namespace BusinessLayer.MRRCluster
                         };
                         MrrCluster.CreatedBy = registrationID;
                         MrrCluster.CreatedDate = DateTime.UtcNow;
-                        var data = MrrCluster;
-                        await _context.AddAsync(data);
+                        await _context.AddAsync(MrrCluster);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {
                             List<MRRClusterLicenseMapping> MrrClusterLicenseMapping = JsonConvert.DeserializeObject<List<MRRClusterLicenseMapping>>(MappingData);
-                            MrrClusterLicenseMapping.ForEach(p => { p.ClusterId = data.ClusterId; });
+                            MrrClusterLicenseMapping.ForEach(p => { p.ClusterId = MrrCluster.ClusterId; });
                             await _context.AddRangeAsync(MrrClusterLicenseMapping);
                             if (Convert.ToBoolean(await _context.SaveChangesAsync()) || !MrrClusterLicenseMapping.Any())
                             {
                                 await Transaction.CommitAsync();
                                 ResponseMessage.IsSuccess = true;
-                                ResponseMessage.Data = JsonConvert.SerializeObject(data, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
+                                ResponseMessage.Data = JsonConvert.SerializeObject(MrrCluster, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
                                 ResponseMessage.SuccessMessage = Messages.DataAdded.Replace("@Type", "Cluster");
                             }
                             else
@@ -210,16 +209,16 @@ namespace BusinessLayer.MRRCluster
                         data.ModifiedBy = registrationID;
                         data.ModifiedDate = DateTime.UtcNow;
 
-                        var EAttribute = await _context.MRRCluster.FindAsync(mRRCluster.ClusterId);
+                        var existingCluster = await _context.MRRCluster.FindAsync(mRRCluster.ClusterId);
                         mRRCluster.ClusterName = ClusterName;
                         mRRCluster.IsActive = IsActive;
-                        mRRCluster.CreatedBy = EAttribute.CreatedBy;
-                        mRRCluster.CreatedDate = EAttribute.CreatedDate;
-                        mRRCluster.IsValid = EAttribute.IsValid;
+                        mRRCluster.CreatedBy = existingCluster.CreatedBy;
+                        mRRCluster.CreatedDate = existingCluster.CreatedDate;
+                        mRRCluster.IsValid = existingCluster.IsValid;
                         mRRCluster.ModifiedBy = LoginUserId;
                         mRRCluster.ModifiedDate = DateTime.UtcNow;
-                        _context.Entry(EAttribute).CurrentValues.SetValues(mRRCluster);
-                        _context.Update(EAttribute);
+                        _context.Entry(existingCluster).CurrentValues.SetValues(mRRCluster);
+                        _context.Update(existingCluster);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {
                             /****delete previse mapping******/
@@ -228,10 +227,10 @@ namespace BusinessLayer.MRRCluster
                             await _context.SaveChangesAsync();
                             /****Add new mapping******/
 
-                            List<MRRClusterLicenseMapping> x = JsonConvert.DeserializeObject<List<MRRClusterLicenseMapping>>(MappingData);
-                            x.ForEach(p => { p.ClusterId = data.ClusterId; });
-                            _context.AddRange(x);
-                            if (Convert.ToBoolean(await _context.SaveChangesAsync()) || !x.Any())
+                            List<MRRClusterLicenseMapping> licenseMappings = JsonConvert.DeserializeObject<List<MRRClusterLicenseMapping>>(MappingData);
+                            licenseMappings.ForEach(p => { p.ClusterId = data.ClusterId; });
+                            _context.AddRange(licenseMappings);
+                            if (Convert.ToBoolean(await _context.SaveChangesAsync()) || !licenseMappings.Any())
                             {
                                 await Transaction.CommitAsync();
                                 ResponseMessage.IsSuccess = true;

@@ -532,13 +532,13 @@ namespace BusinessLayer.News
         /// <returns></returns>
         public string GetIndustryByParentId(Int64 ParentId)
         {
-            var List = Enum.GetValues(typeof(IndustryType))
+            var industries = Enum.GetValues(typeof(IndustryType))
                               .Cast<IndustryType>()
                                    .Select(e => new { Text = GetIndustryName((int)e), Value = (int)e })
                               .ToList();
 
             ResponseMessage.IsSuccess = true;
-            ResponseMessage.Data = JsonConvert.SerializeObject(List);
+            ResponseMessage.Data = JsonConvert.SerializeObject(industries);
             return JsonConvert.SerializeObject(ResponseMessage);
         }
     }

@@ -68,12 +68,12 @@ namespace BusinessLayer.PressRelease
                     if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                     {
                         List<PressReleaseCategoryMapping> categoryTagsMappingList = new List<PressReleaseCategoryMapping>();
-                        foreach (string I in (CategoryIdMapping ?? "").Split(",", StringSplitOptions.RemoveEmptyEntries))
+                        foreach (string categoryId in (CategoryIdMapping ?? "").Split(",", StringSplitOptions.RemoveEmptyEntries))
                         {
                             PressReleaseCategoryMapping categoryMapping = new PressReleaseCategoryMapping()
                             {
                                 PressReleaseId = pressRelease.PRId,
-                                CategoryId = Convert.ToInt64(I),
+                                CategoryId = Convert.ToInt64(categoryId),
 
                             };
                             categoryTagsMappingList.Add(categoryMapping);
@@ -162,12 +162,12 @@ namespace BusinessLayer.PressRelease
                         else
                         {
                             List<PressReleaseCategoryMapping> categoryTagsMappingList = new List<PressReleaseCategoryMapping>();
-                            foreach (string I in CategoryIdMapping.Split(",", StringSplitOptions.None))
+                            foreach (string categoryId in CategoryIdMapping.Split(",", StringSplitOptions.None))
                             {
                                 PressReleaseCategoryMapping categoryMapping = new PressReleaseCategoryMapping()
                                 {
                                     PressReleaseId = pressRelease.PRId,
-                                    CategoryId = Convert.ToInt64(I),
+                                    CategoryId = Convert.ToInt64(categoryId),
 
                                 };
                                 categoryTagsMappingList.Add(categoryMapping);
@@ -501,7 +501,6 @@ namespace BusinessLayer.PressRelease
                     SearchText = string.Empty;
                 }
                 int TotalCount = 0;
-                var objlist = new List<ModelLayer.DatabaseModels.TallazoNews>();
                 bool hasSearchText = string.IsNullOrWhiteSpace(SearchText) || SearchText != "null";
                 
                 TotalCount = await _context.TallazoNews.Where(p => p.Title.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.Title.ToLower()) && p.IsValid == true)
@@ -551,8 +550,8 @@ namespace BusinessLayer.PressRelease
             try
             {
 
-                List<long> CategoryList = await _context.PressReleaseCategoryMapping.Where(p => p.CategoryId == CategoryId).Select(p => p.PressReleaseId).ToListAsync();
-                List<ModelLayer.DatabaseModels.PressRelease> listData = await _context.PressReleases.Where(p => p.IsActive == true && p.IsValid == true && CategoryList.Contains(p.PRId)).ToListAsync();
+                List<long> pressReleaseIds = await _context.PressReleaseCategoryMapping.Where(p => p.CategoryId == CategoryId).Select(p => p.PressReleaseId).ToListAsync();
+                List<ModelLayer.DatabaseModels.PressRelease> listData = await _context.PressReleases.Where(p => p.IsActive == true && p.IsValid == true && pressReleaseIds.Contains(p.PRId)).ToListAsync();
                 if (listData != null)
                 {
                     ResponseMessage.IsSuccess = true;
@@ -662,15 +661,15 @@ namespace BusinessLayer.PressRelease
                 }
                 else
                 {
-                    ModelLayer.DatabaseModels.PressRelease delete = await _context.PressReleases.FindAsync(Id);
+                    ModelLayer.DatabaseModels.PressRelease pressRelease = await _context.PressReleases.FindAsync(Id);
 
-                    if (delete != null)
+                    if (pressRelease != null)
                     {
                         var URLMapping = await _context.URLMapping.Where(p => p.TypeId == Id && p.Type == (int)ModelLayer.DatabaseModels.Enum.Type.PressRelease).ToListAsync();
-                        delete.IsValid = false;
-                        delete.ModifiedBy = LoginUserId;
-                        delete.ModifiedDate = DateTime.UtcNow;
-                        _context.Update(delete);
+                        pressRelease.IsValid = false;
+                        pressRelease.ModifiedBy = LoginUserId;
+                        pressRelease.ModifiedDate = DateTime.UtcNow;
+                        _context.Update(pressRelease);
                         _context.RemoveRange(URLMapping);
 
                         if (Convert.ToBoolean(_context.SaveChanges()))

@@ -80,7 +80,7 @@ namespace BusinessLayer.PurchaseReport
             {
                
 
-                MRRCheckOut mRRBlock = new MRRCheckOut()
+                MRRCheckOut checkOut = new MRRCheckOut()
                 {
                     License = await _context.MRRClusterLicenseMapping.Include(p => p.License).Where(p => p.ClusterLicenseMappingID == LicenseId).FirstOrDefaultAsync(), 
                     MRRReports = await _context.MRRReports.Include(p=>p.Language).Where(p => p.ReportId == ReportId).FirstOrDefaultAsync(),
@@ -88,7 +88,7 @@ namespace BusinessLayer.PurchaseReport
                 };
 
                 ResponseMessage.IsSuccess = true;
-                ResponseMessage.Data = mRRBlock.SerializeObjectWithLoopHandling();
+                ResponseMessage.Data = checkOut.SerializeObjectWithLoopHandling();
 
              
                 return JsonConvert.SerializeObject(ResponseMessage);

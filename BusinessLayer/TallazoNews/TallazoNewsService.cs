@@ -219,13 +219,13 @@ namespace BusinessLayer.TallazoNews
         {
             try
             {
-                var response = _context.TallazoNews
+                var tallazoNews = _context.TallazoNews
                               .Find(TallazoNewsId);
-                if (response != null)
+                if (tallazoNews != null)
                 {
-                    response.Images = FileUrl.ToLower();
-                    response.ModifiedDate = DateTime.UtcNow;
-                    _context.Update(response);
+                    tallazoNews.Images = FileUrl.ToLower();
+                    tallazoNews.ModifiedDate = DateTime.UtcNow;
+                    _context.Update(tallazoNews);
                     if (Convert.ToBoolean(_context.SaveChanges()))
                     {
                         ResponseMessage.IsSuccess = true;
