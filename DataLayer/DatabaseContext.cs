@@ -151,10 +151,10 @@ namespace DataLayer
                 }
                 else
                 {
-                    var x = LogModifiedEntry(entity.GetType().Name, modifiedEntry, primarykeyValue, UserId);
+                    var logTask = LogModifiedEntry(entity.GetType().Name, modifiedEntry, primarykeyValue, UserId);
                     Task.Run(async () =>
                     {
-                        await x;
+                        await logTask;
                     }).Wait();
                 }
             }
